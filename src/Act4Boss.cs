@@ -1,0 +1,11 @@
+using UnityEngine;
+/// <summary>
+/// Start and Update are empty, so this component does nothing.
+/// </summary>
+public class Act4Boss : MonoBehaviour {
+	void Start () {
+		
+	}
+	void Update () {
+	}
+}

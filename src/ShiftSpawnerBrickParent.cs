@@ -1,0 +1,103 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Each time its current brick is destroyed, it leaves an undestructible block there and spawns a
+/// new brick one width away in currentPos, up to shiftCount times.
+/// </summary>
+public class ShiftSpawnerBrickParent : MonoBehaviour
+{
+    public enum ShiftPos { TOP, LEFT, RIGHT, BOTTOM }
+    public ShiftPos currentPos;
+    public int shiftCount;
+    public GameObject undestructableBrick;
+    public GameObject newBrick;
+    public GameObject currentBrick;
+    public GameObject brickBreakEffect;
+
+    public List<GameObject> undestructableBricks = new List<GameObject>();
+    int currentShiftIndex;
+    float brickWidth;
+    GameObject spawnedBrick;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Unlike the other bricks, this width ignores the parent's scale because spawning uses
+        // world positions.
+        brickWidth = newBrick.GetComponent<SpriteRenderer>().sprite.bounds.size.x * newBrick.transform.localScale.x;
+        if(this.transform.childCount > 0)
+            currentBrick = this.transform.GetChild(0).gameObject;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+    public void BrickDestroyed()
+    {
+        // After shiftCount shifts, the next destruction clears the brick and every block it left
+        // behind.
+        if(currentShiftIndex >= shiftCount)
+        {
+            StartCoroutine(DestroyBrick());
+        }
+        else
+        {
+            SpawnNewBrick();
+        }
+    }
+
+    void SpawnNewBrick()
+    {
+        GameObject tempGO = Instantiate(undestructableBrick, currentBrick.transform.position, Quaternion.identity, this.transform);
+        undestructableBricks.Add(tempGO);
+        // Tracked in two lists: this object's list for its own cleanup, and the manager's list for
+        // the level.
+        GameManager.Instance.obstacleManager.undestructibleBricks.Add(tempGO);
+        switch (currentPos)
+        {
+            case ShiftPos.BOTTOM:
+                spawnedBrick = Instantiate(newBrick, currentBrick.transform.position + new Vector3(0, -1f * brickWidth, 0), Quaternion.identity, this.transform);
+                GameManager.Instance.obstacleManager.bricks.Add(spawnedBrick);
+                break;
+            case ShiftPos.LEFT:
+                spawnedBrick = Instantiate(newBrick, currentBrick.transform.position + new Vector3(-1f * brickWidth, 0, 0), Quaternion.identity, this.transform);
+                GameManager.Instance.obstacleManager.bricks.Add(spawnedBrick);
+                break;
+            case ShiftPos.RIGHT:
+                spawnedBrick = Instantiate(newBrick, currentBrick.transform.position + new Vector3(1f * brickWidth, 0, 0), Quaternion.identity, this.transform);
+                GameManager.Instance.obstacleManager.bricks.Add(spawnedBrick);
+                break;
+            case ShiftPos.TOP:
+                spawnedBrick = Instantiate(newBrick, currentBrick.transform.position + new Vector3(0, 1f * brickWidth, 0), Quaternion.identity, this.transform);
+                GameManager.Instance.obstacleManager.bricks.Add(spawnedBrick);
+                break;
+            default:
+                break;
+        }
+        // The old brick is destroyed only after the new one has been placed at its offset from it.
+        GameManager.Instance.obstacleManager.DestoryGameObject(currentBrick, false, false);
+        currentBrick = spawnedBrick;
+        currentShiftIndex++;
+    }
+
+    IEnumerator DestroyBrick()
+    {
+        Instantiate(brickBreakEffect, currentBrick.transform.position, Quaternion.identity);
+        GameManager.Instance.obstacleManager.DestoryGameObject(currentBrick, false, false);
+        foreach (GameObject tempBrick in undestructableBricks)
+        {
+            // Unity's null check skips blocks that have already been destroyed elsewhere.
+            if (tempBrick)
+            {
+                Instantiate(brickBreakEffect, tempBrick.transform.position, Quaternion.identity);
+                GameManager.Instance.obstacleManager.DestroyUndestructible(tempBrick);
+            }
+        }
+        yield return new WaitForEndOfFrame();
+    }
+} /*class*/
