@@ -14,6 +14,7 @@ public enum GiftType
     SLOWDOWN,
     GEM,
     TRIPLEGEM,
+    MULTIPLEGEM,
     PACKAGE,
     LIFE
 }

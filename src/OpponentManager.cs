@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 /// <summary>
 /// Drives one enemy, either a wandering minion or a boss, handling hits, the life display, movement
 /// between obstacles and death.

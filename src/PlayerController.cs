@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using ARMDL.Game;
 public class PlayerController : MonoBehaviour {
     public GravityType currentGravity = GravityType.NONE;
     public ParticleSystem ballCollisionEffect;

@@ -1,0 +1,146 @@
+// The start's engine side: brings the world up, builds the scene that SceneManager asks for, runs frames
+// and passes on the player's input, one command a line.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Start
+{
+    public static class Host
+    {
+        static GameServer server;
+        static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+        // A fresh world: no objects, no singletons; the game server's stand-in on this machine unless the
+        // setting GAME_SERVER_URL names one.
+        public static void Start()
+        {
+            Engine.Reset();
+            foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+            {
+                FieldInfo instance = t.GetField("Instance", BindingFlags.Static | BindingFlags.Public);
+                if (instance != null && instance.FieldType == t) instance.SetValue(null, null);
+            }
+            Scenes.Placements.Clear();
+            SceneManager.Builder = Scenes.Build;
+            if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") == null && server == null)
+            {
+                server = GameServer.Start(0, new GameConstants().secretKey);
+                WWW.ServerUrl = server.Url;
+            }
+        }
+
+        public static void Stop()
+        {
+            if (Engine.Errors.Count > 0) Console.WriteLine("[start] " + Engine.Errors.Count + " error(s) in the game's scripts");
+        }
+
+        public static void Frames(int n)
+        {
+            for (int i = 0; i < n && !Engine.QuitRequested; i++) Engine.Step();
+        }
+
+        // One command; false once the game has quit.
+        public static bool Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            Console.WriteLine("> " + line);
+            string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            try
+            {
+                switch (w[0])
+                {
+                    case "scene": SceneManager.LoadScene(w[1]); SceneManager.LoadPending(); break;
+                    case "frames": Frames(int.Parse(w[1])); break;
+                    case "call": Call(w[1], w.Skip(2).ToArray()); break;
+                    case "tap": Tap(w[1]); break;
+                    case "touch": Input.Press(Point(w)); Frames(1); break;
+                    case "drag": Input.Move(Point(w)); Frames(1); break;
+                    case "release": Input.Release(); Frames(1); break;
+                    case "key": Input.KeyPress((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w.Length > 2 && w[2] == "hold"); Frames(1); break;
+                    case "keyup": Input.KeyRelease((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Frames(1); break;
+                    case "mouse": Input.Press(Point(w), int.Parse(w[3]), false); Frames(1); break;
+                    case "hit": Hit(w[1], w[2]); break;
+                    case "place": Scenes.Placements.Add((w[1], float.Parse(w[2], Inv), float.Parse(w[3], Inv))); break;
+                    case "show": Console.WriteLine(Show(w[1])); break;
+                    case "prefs": foreach (var p in PlayerPrefs.All.OrderBy(p => p.Key)) Console.WriteLine(p.Key + " = " + p.Value); break;
+                    default: Console.WriteLine("[start] unknown command: " + w[0]); break;
+                }
+            }
+            catch (Exception e) when (!(e is OutOfMemoryException))
+            {
+                Console.WriteLine("[start] " + line + ": " + (e.InnerException ?? e).Message);
+            }
+            return !Engine.QuitRequested;
+        }
+
+        static Vector2 Point(string[] w) => new Vector2(float.Parse(w[1], Inv), float.Parse(w[2], Inv));
+
+        // Any object by name, switched on or not; the active one first.
+        public static GameObject Find(string name) =>
+            Engine.AllObjects.Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault()
+            ?? throw new ArgumentException("no object named " + name);
+
+        // What a UI button does: the public method on the active component of that type.
+        public static object Call(string target, params string[] args)
+        {
+            int dot = target.LastIndexOf('.');
+            string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
+            MonoBehaviour component = Engine.AllObjects.Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.GetComponents<MonoBehaviour>()).FirstOrDefault(c => c.GetType().Name == typeName && c.enabled)
+                ?? throw new ArgumentException("no active " + typeName);
+            MethodInfo m = component.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
+                ?? throw new ArgumentException(typeName + " has no method " + method + " taking " + args.Length);
+            object[] values = m.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray();
+            object result = m.Invoke(component, values);
+            if (result is System.Collections.IEnumerator e) component.StartCoroutine(e);
+            return result;
+        }
+
+        static object Argument(string arg, Type type)
+        {
+            if (type == typeof(string)) return arg;
+            if (type.IsEnum) return Enum.Parse(type, arg, true);
+            if (type == typeof(int)) return int.Parse(arg, Inv);
+            if (type == typeof(float)) return float.Parse(arg, Inv);
+            if (type == typeof(bool)) return bool.Parse(arg);
+            GameObject go = Find(arg);
+            return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+        }
+
+        public static void Tap(string name)
+        {
+            GameObject go = Find(name);
+            go.SendMessage("OnMouseDown");
+            go.SendMessage("OnMouseUpAsButton");
+            Frames(1);
+        }
+
+        // The physics engine reports that A and B touch.
+        public static void Hit(string a, string b)
+        {
+            Collider2D ca = Find(a).GetComponent<Collider2D>() ?? throw new ArgumentException(a + " has no collider");
+            Collider2D cb = Find(b).GetComponent<Collider2D>() ?? throw new ArgumentException(b + " has no collider");
+            Bounds bb = cb.bounds;
+            Vector3 pa = ca.transform.position;
+            Vector2 point = new Vector2(Mathf.Clamp(pa.x, bb.min.x, bb.max.x), Mathf.Clamp(pa.y, bb.min.y, bb.max.y));
+            Physics2D.ReportContact(ca, cb, point);
+            Frames(1);
+        }
+
+        public static string Show(string name)
+        {
+            GameObject go = Find(name);
+            string text = go.GetComponent<UnityEngine.UI.Text>()?.text ?? go.GetComponent<TextMesh>()?.text ?? go.GetComponent<UnityEngine.UI.InputField>()?.text;
+            Vector3 p = go.transform.position;
+            return string.Format(Inv, "{0}: active={1} position=({2:0.##}, {3:0.##}, {4:0.##}){5}", name, go.activeInHierarchy, p.x, p.y, p.z,
+                text == null ? "" : " text=\"" + text + "\"");
+        }
+    }
+}
