@@ -27,6 +27,7 @@ namespace Start
                 if (instance != null && instance.FieldType == t) instance.SetValue(null, null);
             }
             Scenes.Placements.Clear();
+            Facebook.Unity.FacebookStandIn.Reset();
             SceneManager.Builder = Scenes.Build;
             if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") == null && server == null)
             {
@@ -60,6 +61,7 @@ namespace Start
                     case "frames": Frames(int.Parse(w[1])); break;
                     case "call": Call(w[1], w.Skip(2).ToArray()); break;
                     case "tap": Tap(w[1]); break;
+                    case "type": TypeText(w[1], w.Length > 2 ? line.Substring(line.IndexOf(w[1], 4) + w[1].Length).Trim() : ""); break;
                     case "touch": Input.Press(Point(w)); Frames(1); break;
                     case "drag": Input.Move(Point(w)); Frames(1); break;
                     case "release": Input.Release(); Frames(1); break;
@@ -68,7 +70,8 @@ namespace Start
                     case "mouse": Input.Press(Point(w), int.Parse(w[3]), false); Frames(1); break;
                     case "hit": Hit(w[1], w[2]); break;
                     case "place": Scenes.Placements.Add((w[1], float.Parse(w[2], Inv), float.Parse(w[3], Inv))); break;
-                    case "show": Console.WriteLine(Show(w[1])); break;
+                    case "level": GameManager.Instance.currentLevel = int.Parse(w[1]); break;
+                    case "show": Console.WriteLine(Show(line.Substring(4).Trim())); break;
                     case "prefs": foreach (var p in PlayerPrefs.All.OrderBy(p => p.Key)) Console.WriteLine(p.Key + " = " + p.Value); break;
                     default: Console.WriteLine("[start] unknown command: " + w[0]); break;
                 }
@@ -95,13 +98,18 @@ namespace Start
             MonoBehaviour component = Engine.AllObjects.Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.GetComponents<MonoBehaviour>()).FirstOrDefault(c => c.GetType().Name == typeName && c.enabled)
                 ?? throw new ArgumentException("no active " + typeName);
-            MethodInfo m = component.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
+            MethodInfo[] candidates = component.GetType().GetMethods().Where(x => x.Name == method && x.GetParameters().Length == args.Length).ToArray();
+            MethodInfo m = candidates.FirstOrDefault(x => x.GetParameters().Select((p, i) => Fits(args[i], p.ParameterType)).All(f => f))
+                ?? candidates.FirstOrDefault()
                 ?? throw new ArgumentException(typeName + " has no method " + method + " taking " + args.Length);
             object[] values = m.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray();
             object result = m.Invoke(component, values);
             if (result is System.Collections.IEnumerator e) component.StartCoroutine(e);
             return result;
         }
+
+        // Of overloads (PlaySound(SoundTypes), PlaySound(BgSoundTypes), ...) the one whose enum names the argument.
+        static bool Fits(string arg, Type type) => !type.IsEnum || Enum.GetNames(type).Contains(arg, StringComparer.OrdinalIgnoreCase);
 
         static object Argument(string arg, Type type)
         {
@@ -114,9 +122,19 @@ namespace Start
             return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
         }
 
+        // The player types into an InputField: the rest of the line becomes its text.
+        public static void TypeText(string name, string text)
+        {
+            UnityEngine.UI.InputField field = Find(name).GetComponent<UnityEngine.UI.InputField>() ?? throw new ArgumentException(name + " has no InputField");
+            field.text = text;
+        }
+
         public static void Tap(string name)
         {
             GameObject go = Find(name);
+            // The pointer is over what is tapped: a handler may raycast from it (the level map's 3D boxes).
+            Collider box = go.GetComponent<Collider>();
+            if (box != null && Camera.main != null) Input.PointAt(Camera.main.WorldToScreenPoint(box.bounds.center));
             go.SendMessage("OnMouseDown");
             go.SendMessage("OnMouseUpAsButton");
             Frames(1);
@@ -138,9 +156,11 @@ namespace Start
         {
             GameObject go = Find(name);
             string text = go.GetComponent<UnityEngine.UI.Text>()?.text ?? go.GetComponent<TextMesh>()?.text ?? go.GetComponent<UnityEngine.UI.InputField>()?.text;
+            AudioSource audio = go.GetComponent<AudioSource>();
             Vector3 p = go.transform.position;
-            return string.Format(Inv, "{0}: active={1} position=({2:0.##}, {3:0.##}, {4:0.##}){5}", name, go.activeInHierarchy, p.x, p.y, p.z,
-                text == null ? "" : " text=\"" + text + "\"");
+            return string.Format(Inv, "{0}: active={1} position=({2:0.##}, {3:0.##}, {4:0.##}){5}{6}", name, go.activeInHierarchy, p.x, p.y, p.z,
+                text == null ? "" : " text=\"" + text + "\"",
+                audio == null ? "" : " audio: playing=" + audio.isPlaying + " plays=" + audio.PlayCount + " mute=" + audio.mute);
         }
     }
 }

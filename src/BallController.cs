@@ -229,10 +229,10 @@ public class BallController : MonoBehaviour
             randomLifeBonusNum = Random.Range(0, 100);
             finalRandomLifeBonusRate = defaultPercantage + (int)(GameManager.Instance.currentLevel / 10) + deathCountPercentageMultiplier * (int)(GameManager.Instance.currentLevelDeathCount / 2);
             finalRandomLifeBonusRate = Mathf.Clamp(finalRandomLifeBonusRate, 0, 12);
-            // Random.Range(0, 100) returns 0..99, so the chance in percent equals the sum. For
-            // example, a mega spin on level 25 with 5 deaths gives 5 + 2 + 1 * 2 = 9, which is a
-            // 9% chance. A life is only added while below MaxLife.
-            if (randomLifeBonusNum < (defaultPercantage + (int)(GameManager.Instance.currentLevel / 10) + (deathCountPercentageMultiplier) * ((int)(GameManager.Instance.currentLevelDeathCount / 2))) &&
+            // Random.Range(0, 100) returns 0..99, so the chance in percent equals the capped sum.
+            // For example, a mega spin on level 25 with 5 deaths gives 5 + 2 + 1 * 2 = 9, which is
+            // a 9% chance. A life is only added while below MaxLife.
+            if (randomLifeBonusNum < finalRandomLifeBonusRate &&
                 GameConstants.Instance.CurrentLife < GameConstants.Instance.MaxLife)
             {
                 GameManager.Instance.bonusManager.ActivateLife(null);

@@ -19,7 +19,7 @@ public class GameConstants : MonoBehaviour {
     public string getSingleScoreURL = "http://gameserver.invalid/getSingleScore.php";
     public string postScoreURL = "http://gameserver.invalid/postScore.php";
     public string recordUserScoresURL = "http://gameserver.invalid/recordUserScores.php";
-    public string secretKey = "armadilloSecretKey";
+    public string secretKey = "gameServerSecretKey";
 
     [Header ("* User *")]
     public string UserID = string.Empty;

@@ -21,9 +21,7 @@ public class GeoCountry : MonoBehaviour {
         if (hs_post.error == null)
         {
             geoResult = JSON.Parse(hs_post.text.ToString());
-            // The stored value is the JSON node's ToString, so a string node keeps its surrounding
-            // quotes.
-            if (GameConstants.Instance != null) GameConstants.Instance.UserLocation = geoResult["country"].ToString();
+            if (GameConstants.Instance != null) GameConstants.Instance.UserLocation = geoResult["country"].Value;
             
             Debug.Log("Location : " + geoResult["country"].ToString());
         }

@@ -190,6 +190,7 @@ public class PlayerController : MonoBehaviour {
                 if (GameManager.Instance.gameState == GameState.IDLE && isDotsAppeared == true && GameManager.Instance.isLevelDesigner == false)
                 {
                     MoveDots();
+                    isTouchBegin = false;
                     StartGame(throwingVector.normalized);
                 }
                 if(GameManager.Instance.gameState == GameState.PLAYING)

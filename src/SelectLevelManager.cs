@@ -351,15 +351,15 @@ public class SelectLevelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Walks the avatar from the last entered level to the next one, but only when the next level's
-    /// star requirement is strictly below the player's stars.
+    /// Walks the avatar from the last entered level to the next one, but only when the player's stars
+    /// meet the next level's star requirement.
     /// </summary>
     private IEnumerator GetNeededLevelParamsAndAnimateAvatar()
     {
         if (lastlyEnteredLevel < GameConstants.Instance.totalLevelCount)
         {
             // levels is indexed by level number, so lastlyEnteredLevel + 1 must be a valid index.
-            if (LevelParameters.Instance.levels[lastlyEnteredLevel + 1].RequiredStars < GameConstants.Instance.CurrentStars)
+            if (LevelParameters.Instance.levels[lastlyEnteredLevel + 1].RequiredStars <= GameConstants.Instance.CurrentStars)
             {
                 currentLevelGO = GameObject.Find("Level" + lastlyEnteredLevel);
                 if (lastlyEnteredLevel == GameConstants.Instance.totalLevelCount)

@@ -20,21 +20,34 @@ namespace Start
                 s.gameSettingsPanel = gameSettings;
                 s.signinSettingsPanel = signin;
             });
-            Add<GameSettingPanel>(gameSettings, g => g.settingPanel = settingsPanel);
-            GameObject createUser = Panel("CreateUserPanel", signin, true);
+            Add<GameSettingPanel>(gameSettings, g =>
+            {
+                GameObject content = gameSettings.transform.GetChild(0).gameObject;
+                g.settingPanel = settingsPanel;
+                g.userInfoPanel = Obj("UserInfoPanel", content);
+                g.userName = Add<Text>(Obj("UserNameText", g.userInfoPanel));
+                GameObject label = Obj("UserInfoLabel", g.userInfoPanel);
+                Add<Text>(label, t => t.text = "You");
+                Add<LocalizedTextSetter>(label);
+                g.loginButton = Obj("SettingsLoginButton", content);
+                g.rateUsButton = Obj("RateUsButton", content);
+            });
+            GameObject signinContent = signin.transform.GetChild(0).gameObject;
+            GameObject createUser = Panel("CreateUserPanel", signinContent, true);
+            GameObject login = Panel("LoginPanel", signinContent, true);
             Add<SigninSettings>(signin, s =>
             {
                 s.settingPanel = settingsPanel;
                 s.signUpPanel = createUser;
-                s.loginPanel = Panel("LoginPanel", signin, true);
-                s.signInEmailText = Add<InputField>(Obj("SignInEmail", s.loginPanel));
-                s.signInPassText = Add<InputField>(Obj("SignInPassword", s.loginPanel));
-                s.errorText = Add<Text>(Obj("SigninErrorText", signin));
+                s.loginPanel = login;
+                s.signInEmailText = Add<InputField>(Obj("SignInEmail", login));
+                s.signInPassText = Add<InputField>(Obj("SignInPassword", login));
+                s.errorText = Add<Text>(Obj("SigninErrorText", signinContent));
             });
             Add<CreateUserSettings>(createUser, c =>
             {
                 c.settingPanel = settingsPanel;
-                c.siginInPanel = signin;
+                c.siginInPanel = login;
                 c.createUserEmailText = Add<InputField>(Obj("CreateUserEmail", createUser));
                 c.createUserNameText = Add<InputField>(Obj("CreateUserName", createUser));
                 c.createUserPassText = Add<InputField>(Obj("CreateUserPassword", createUser));
@@ -49,6 +62,8 @@ namespace Start
             });
             GameObject animations = Obj("MainMenuAnimations");
             Add<MainMenuAnimations>(animations, a => a.tree = Obj("Tree", animations));
+            // The player's country, asked once each time the game's first scene starts.
+            Add<GeoCountry>(Obj("GeoCountry"));
         }
     }
 }

@@ -64,7 +64,7 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static bool IsInitialized { get; private set; }
+        public static bool IsInitialized { get; internal set; }
 
         public static bool IsLoggedIn
         {
@@ -170,6 +170,20 @@ namespace Facebook.Unity
         public static List<Friend> Friends = new List<Friend>();
         public static List<AppRequest> AppRequests = new List<AppRequest>();
         public static List<SentRequest> SentRequests = new List<SentRequest>();
+
+        // A fresh start of the game: the SDK not initialized, nobody signed in, the user of the settings.
+        public static void Reset()
+        {
+            FB.IsInitialized = false;
+            AccessToken.CurrentAccessToken = null;
+            UserId = Environment.GetEnvironmentVariable("FB_USER_ID");
+            UserName = Environment.GetEnvironmentVariable("FB_USER_NAME");
+            UserLocation = Environment.GetEnvironmentVariable("FB_USER_LOCATION");
+            LoginSucceeds = true;
+            Friends.Clear();
+            AppRequests.Clear();
+            SentRequests.Clear();
+        }
 
         public static string PictureUrl(string id)
         {

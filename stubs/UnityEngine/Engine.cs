@@ -33,6 +33,11 @@ namespace UnityEngine
         // Forget every object and every pending call: a fresh engine for the next run or test.
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects.Clear(); startQueue.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear(); Errors.Clear();
             fixedTime = 0;
             Time.Reset();
@@ -155,13 +160,14 @@ namespace UnityEngine
             foreach (var d in due) if (!d.obj.destroyed) DestroyNow(d.obj);
         }
 
-        internal static void DestroyNow(Object obj)
+        internal static void DestroyNow(Object obj, bool disabled = false)
         {
             if (obj is GameObject go)
             {
-                bool active = go.activeInHierarchy;
-                foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) DestroyComponent(c, active);
+                // The whole hierarchy is disabled before any of it is destroyed, as the engine does.
+                if (!disabled && go.activeInHierarchy) Deactivate(go);
+                foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject, true);
+                foreach (Component c in go.components.ToArray()) DestroyComponent(c, false);
                 go.destroyed = true;
                 go.transform.parentValue?.children.Remove(go.transform);
                 go.transform.parentValue = null;

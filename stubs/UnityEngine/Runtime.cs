@@ -92,6 +92,8 @@ namespace UnityEngine
             buttons.Remove(button); buttonsUp.Add(button);
             if (button == 0 && touch.HasValue) touch = new Touch { fingerId = 0, position = mousePosition, phase = TouchPhase.Ended, tapCount = 1 };
         });
+        // The pointer put over a point at once, no button pressed (the host's tap on an object).
+        public static void PointAt(Vector2 p) { mousePosition = p; lastMouse = p; }
         public static void KeyPress(KeyCode k, bool hold = false) => pending.Add(() => { keys.Add(k); keysDown.Add(k); if (!hold) releaseKeys.Add(k); });
         public static void KeyRelease(KeyCode k) => pending.Add(() => { keys.Remove(k); keysUp.Add(k); });
         static readonly List<KeyCode> releaseKeys = new List<KeyCode>();
