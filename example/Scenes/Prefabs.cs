@@ -120,7 +120,7 @@ namespace Start
             p.tag = "Ball";
             p.transform.localScale = new Vector3(0.3f, 0.3f, 1);
             Rigidbody2D body = Add<Rigidbody2D>(p, r => r.gravityScale = 0);
-            Add<CircleCollider2D>(p);
+            Add<CircleCollider2D>(p, c => c.sharedMaterial = new PhysicsMaterial2D { name = "BallBounce", bounciness = 1 });
             SpriteRenderer renderer = Add<SpriteRenderer>(p, s => s.sprite = new Sprite());
             Add<ZoomArmadilloToCamera>(p);
             Add<BallController>(p, b =>

@@ -1,7 +1,7 @@
 // Engine stand-in: 2D physics. Rigidbodies keep their velocity and move by it (and by gravity); queries look
 // at the bounds of active colliders and pass over a collider that holds the query's start, as the game's
 // project settings ask; contacts are not found: the host reports them (Physics2D.ReportContact), and a dynamic
-// body bounces off a solid contact.
+// body bounces off a solid contact by its materials' bounciness.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -260,20 +260,21 @@ namespace UnityEngine
         {
             bool trigger = a.isTrigger || b.isTrigger;
             Vector2 va = a.attachedRigidbody?.velocity ?? Vector2.zero, vb = b.attachedRigidbody?.velocity ?? Vector2.zero;
-            if (!trigger && phase == "Enter") { Bounce(a, point); Bounce(b, point); }
+            if (!trigger && phase == "Enter") { Bounce(a, b, point); Bounce(b, a, point); }
             Deliver(a, b, point, trigger, phase, vb - va);
             if (b.Live && a.Live) Deliver(b, a, point, trigger, phase, va - vb);
         }
 
-        // A solid contact turns back the part of a dynamic body's velocity that runs into it (an elastic
-        // bounce); the messages then see the velocity after the contact, as the engine's do.
-        static void Bounce(Collider2D c, Vector2 point)
+        // A solid contact stops the part of a dynamic body's velocity that runs into it and turns it back by
+        // the bounciness of the two materials (the larger); the messages then see the velocity after it.
+        static void Bounce(Collider2D c, Collider2D other, Vector2 point)
         {
+            float e = Math.Max(c.sharedMaterial?.bounciness ?? 0, other.sharedMaterial?.bounciness ?? 0);
             Rigidbody2D rb = c.attachedRigidbody;
             if (rb == null || rb.bodyType != RigidbodyType2D.Dynamic) return;
             Vector2 n = ((Vector2)c.bounds.center - point).normalized;
             float into = Vector2.Dot(rb.velocity, n);
-            if (into < 0) rb.velocity -= 2 * into * n;
+            if (into < 0) rb.velocity -= (1 + e) * into * n;
         }
 
         static void Deliver(Collider2D self, Collider2D other, Vector2 point, bool trigger, string phase, Vector2 relative)
