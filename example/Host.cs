@@ -28,6 +28,9 @@ namespace Start
             }
             Scenes.Placements.Clear();
             Facebook.Unity.FacebookStandIn.Reset();
+            Store.BillingStore.Reset();
+            UnityEngine.Advertisements.AdStandIn.Reset();
+            UM_AdManager.Reset();
             SceneManager.Builder = Scenes.Build;
             if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") == null && server == null)
             {
@@ -64,7 +67,7 @@ namespace Start
                     case "type": TypeText(w[1], w.Length > 2 ? line.Substring(line.IndexOf(w[1], 4) + w[1].Length).Trim() : ""); break;
                     case "touch": Input.Press(Point(w)); Frames(1); break;
                     case "drag": Input.Move(Point(w)); Frames(1); break;
-                    case "release": Input.Release(); Frames(1); break;
+                    case "release": Input.Release(w.Length > 1 ? int.Parse(w[1]) : 0); Frames(1); break;
                     case "key": Input.KeyPress((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w.Length > 2 && w[2] == "hold"); Frames(1); break;
                     case "keyup": Input.KeyRelease((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Frames(1); break;
                     case "mouse": Input.Press(Point(w), int.Parse(w[3]), false); Frames(1); break;
@@ -76,9 +79,13 @@ namespace Start
                     default: Console.WriteLine("[start] unknown command: " + w[0]); break;
                 }
             }
+            catch (TargetInvocationException e)
+            {
+                Engine.Report(e.InnerException);
+            }
             catch (Exception e) when (!(e is OutOfMemoryException))
             {
-                Console.WriteLine("[start] " + line + ": " + (e.InnerException ?? e).Message);
+                Console.WriteLine("[start] " + line + ": " + e.Message);
             }
             return !Engine.QuitRequested;
         }

@@ -250,11 +250,13 @@ public class LevelDesigner : MonoBehaviour
     }
 
     /// <summary>
-    /// Records the centre of the chosen helper square as the spot for the new obstacle.
+    /// Creates the selected obstacle from obstacles[] and places it on the chosen helper square.
     /// </summary>
     public void InstantateNewObstacle(GameObject hitColliderGameObject)
     {
         newBrickPos = hitColliderGameObject.transform.position;
+        createdObstalce = Instantiate(obstacles[(int)currentObstacleType]);
+        SetPosition(newBrickPos);
     }
 
     /// <summary>

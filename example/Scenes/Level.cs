@@ -19,7 +19,7 @@ namespace Start
                 int act = scene[3] - '0';
                 GameObject levels = Obj("Levels");
                 for (int i = 1; i <= 30; i++) Obj("Level" + ((act - 1) * 30 + i), levels, active: false);
-                Bricks(ObstacleManager(levels.transform.GetChild((Game().currentLevel - 1) % 30).gameObject));
+                LevelParts(ObstacleManager(levels.transform.GetChild((Game().currentLevel - 1) % 30).gameObject));
             });
         }
 
@@ -104,7 +104,7 @@ namespace Start
             Add<BoxCollider2D>(wall, c => c.size = new Vector2(10, 0.2f));
             Add<WallBonusController>(wall);
             GameObject cannons = Obj("CannonBonus", root, active: false);
-            Add<CannonBonus>(cannons, c => c.cannons = new[] { Obj("Cannon1", cannons), Obj("Cannon2", cannons), Obj("Cannon3", cannons), Obj("Cannon4", cannons) });
+            Add<CannonBonus>(cannons, c => c.cannons = new[] { Cannon("Cannon1", 0, 0.4f, cannons), Cannon("Cannon2", 0.4f, 0, cannons), Cannon("Cannon3", 0, -0.4f, cannons), Cannon("Cannon4", -0.4f, 0, cannons) });
             GameObject slowDown = Obj("SlowDownArea", root, active: false);
             Add<BoxCollider2D>(slowDown, c => { c.size = new Vector2(10, 4); c.isTrigger = true; });
             Add<SlowDownAreaController>(slowDown);
@@ -118,6 +118,15 @@ namespace Start
                 b.cannonBonus = cannons;
                 b.slowDownArea = slowDown;
             });
+        }
+
+        // A helper cannon around the ball: the bricks it touches take a hit (tag CannonBonus), and the shield and
+        // the slow-down area let it through.
+        static GameObject Cannon(string name, float x, float y, GameObject parent)
+        {
+            GameObject cannon = Obj(name, x, y, parent, "CannonBonus");
+            Add<BoxCollider2D>(cannon, c => { c.size = new Vector2(0.2f, 0.2f); c.isTrigger = true; });
+            return cannon;
         }
 
         // The stick, 1.7 above the screen's bottom.
@@ -152,9 +161,9 @@ namespace Start
                 m.frozenTimeImage = Obj("FrozenTimeImage", ui, active: false);
                 m.tutorialPanel = Panel("TutorialPanel", ui);
                 Add<TutorialPanel>(m.tutorialPanel);
-                m.marketPanel = Panel("MarketPanel", ui);
+                m.marketPanel = SpellMarketPanel(ui, m);
                 m.purchaseLifePanel = PurchaseLifePanel(ui, m);
-                m.purchaseGemPanel = Panel("PurchaseGemPanel", ui);
+                m.purchaseGemPanel = PurchaseGemPanel(ui, m);
                 m.currentGemPanel = Obj("CurrentGemPanel", ui, active: false);
                 Add<CurrentGemPanel>(m.currentGemPanel, c => c.currentGemText = Add<Text>(Obj("CurrentGemText", m.currentGemPanel)));
                 m.gainedGiftPanel = Panel("GiftPanel", ui);
@@ -186,6 +195,32 @@ namespace Start
                 l.inGameUIManager = m;
                 l.purchaseLifePanelPack1CanvasGroup = Add<CanvasGroup>(pack1);
                 l.neededGemToFullLife = Add<Text>(Obj("NeededGemToFullLife", panel));
+            });
+            return panel;
+        }
+
+        // The spell market: the three packs and the custom bundle, each button named as the market switches on it.
+        static GameObject SpellMarketPanel(GameObject ui, InGameUIManager m)
+        {
+            GameObject panel = Panel("MarketPanel", ui);
+            foreach (string name in new[] { "Pack1Button", "Pack2Button", "Pack3Button", "BuyCustom", "IncFireAmmo", "IncFireBall",
+                "IncSlowDown", "DecFireAmmo", "DecFireBall", "DecSlowDown" })
+                Add<Button>(Obj(name, panel));
+            Add<SpellMarketManager>(panel, s => s.inGameUIManager = m);
+            return panel;
+        }
+
+        // The store's gem packs: packs 1 and 2, and the one-off packs 7 and 8.
+        static GameObject PurchaseGemPanel(GameObject ui, InGameUIManager m)
+        {
+            GameObject panel = Panel("PurchaseGemPanel", ui);
+            Add<Button>(Obj("Pack1Button", panel));
+            Add<Button>(Obj("Pack2Button", panel));
+            Add<GemMarketManager>(panel, g =>
+            {
+                g.inGameUIManager = m;
+                g.pack7Button = Add<Button>(Obj("Pack7Button", panel));
+                g.pack8Button = Add<Button>(Obj("Pack8Button", panel));
             });
             return panel;
         }

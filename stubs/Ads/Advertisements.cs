@@ -23,6 +23,14 @@ namespace UnityEngine.Advertisements
         public static bool Ready = true;
         public static ShowResult Result = ShowResult.Finished;
         public static int ShowCount;
+
+        // A fresh start: ready, Finished, no shows.
+        public static void Reset()
+        {
+            Ready = true;
+            Result = ShowResult.Finished;
+            ShowCount = 0;
+        }
     }
 
     public static class Advertisement

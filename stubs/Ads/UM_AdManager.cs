@@ -11,6 +11,15 @@ public static class UM_AdManager
 
     public static int InterstitialsShown;
 
+    // A fresh start: nobody listening, no shows.
+    public static void Reset()
+    {
+        OnInterstitialLoaded = delegate { };
+        OnInterstitialLoadFail = delegate { };
+        OnInterstitialClosed = delegate { };
+        InterstitialsShown = 0;
+    }
+
     public static void Init()
     {
     }

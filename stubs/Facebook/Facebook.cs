@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK (Facebook.Unity): a sign-in service, not rebuilt. Only the members
 // the game calls. The signed-in user, the friends and the app requests come from FacebookStandIn's
-// own state (user from the environment variables FB_USER_ID, FB_USER_NAME, FB_USER_LOCATION, or
-// set by a test). Graph queries are answered with JSON built from that state. Callbacks run
+// own state (user from the environment variables FB_USER_ID, FB_USER_NAME, FB_USER_LOCATION, the
+// friends from FB_FRIENDS "id:name,...", the received requests from FB_APP_REQUESTS "fromId:data,...",
+// or set by a test). Graph queries are answered with JSON built from that state. Callbacks run
 // synchronously.
 using System;
 using System.Collections.Generic;
@@ -183,6 +184,31 @@ namespace Facebook.Unity
             Friends.Clear();
             AppRequests.Clear();
             SentRequests.Clear();
+            foreach (string[] pair in Pairs("FB_FRIENDS"))
+            {
+                Friends.Add(new Friend(pair[0], pair[1]));
+            }
+            foreach (string[] pair in Pairs("FB_APP_REQUESTS"))
+            {
+                Friend from = Friends.Find(f => f.Id == pair[0]);
+                AppRequests.Add(new AppRequest { Id = "apprequest_" + (AppRequests.Count + 1), FromId = pair[0],
+                    FromName = from == null ? null : from.Name, Data = pair[1] });
+            }
+        }
+
+        // "a:b,c:d" from a setting.
+        static List<string[]> Pairs(string setting)
+        {
+            var pairs = new List<string[]>();
+            string value = Environment.GetEnvironmentVariable(setting);
+            if (!string.IsNullOrEmpty(value))
+            {
+                foreach (string item in value.Split(','))
+                {
+                    pairs.Add(item.Split(new[] { ':' }, 2));
+                }
+            }
+            return pairs;
         }
 
         public static string PictureUrl(string id)

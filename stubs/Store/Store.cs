@@ -68,10 +68,13 @@ namespace Store
             }
         }
 
+        // A fresh store: nothing paid or owned, nobody listening.
         public static void Reset()
         {
             paid.Clear();
             owned.Clear();
+            PurchaseSucceeded = null;
+            PurchaseFailed = null;
         }
     }
 }

@@ -450,8 +450,27 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-        public Vector2 offsetMin { get => anchoredPosition - sizeDelta / 2; set { } }
-        public Vector2 offsetMax { get => anchoredPosition + sizeDelta / 2; set { } }
+        // The lower-left and upper-right corners from the anchors: setting one moves that corner only.
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y);
+            set
+            {
+                Vector2 d = value - offsetMin;
+                sizeDelta -= d;
+                anchoredPosition += new Vector2(d.x * (1 - pivot.x), d.y * (1 - pivot.y));
+            }
+        }
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + new Vector2(sizeDelta.x * (1 - pivot.x), sizeDelta.y * (1 - pivot.y));
+            set
+            {
+                Vector2 d = value - offsetMax;
+                sizeDelta += d;
+                anchoredPosition += new Vector2(d.x * pivot.x, d.y * pivot.y);
+            }
+        }
         internal void CopyFrom(Transform t)
         {
             localPosition = t.localPosition; localRotation = t.localRotation; localScale = t.localScale;

@@ -185,8 +185,9 @@ namespace UnityEngine
         internal static bool Contains(Bounds b, Vector2 p) => p.x >= b.min.x && p.x <= b.max.x && p.y >= b.min.y && p.y <= b.max.y;
         static Bounds Box(Vector2 center, Vector2 size) => new Bounds(center, size);
 
+        // Of several colliders over the point, the one with the lowest z.
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) =>
-            Colliders(layerMask).FirstOrDefault(c => Contains(c.bounds, point));
+            Colliders(layerMask).Where(c => Contains(c.bounds, point)).OrderBy(c => c.transform.position.z).FirstOrDefault();
         public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) =>
             Colliders(layerMask).FirstOrDefault(c => Overlaps(c.bounds, Box(point, size)));
         public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) =>
