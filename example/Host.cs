@@ -34,7 +34,7 @@ namespace Start
             SceneManager.Builder = Scenes.Build;
             if (Environment.GetEnvironmentVariable("GAME_SERVER_URL") == null && server == null)
             {
-                server = GameServer.Start(0, new GameConstants().secretKey);
+                server = GameServer.Start(0, new GameConstants().secretKey, Environment.GetEnvironmentVariable("GAME_SERVER_DATA"));
                 WWW.ServerUrl = server.Url;
             }
         }
@@ -71,7 +71,7 @@ namespace Start
                     case "key": Input.KeyPress((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w.Length > 2 && w[2] == "hold"); Frames(1); break;
                     case "keyup": Input.KeyRelease((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Frames(1); break;
                     case "mouse": Input.Press(Point(w), int.Parse(w[3]), false); Frames(1); break;
-                    case "hit": Hit(w[1], w[2]); break;
+                    case "hit": Hit(w[1], w[2], w.Length > 3 ? w[3] : "Enter"); break;
                     case "place": Scenes.Placements.Add((w[1], float.Parse(w[2], Inv), float.Parse(w[3], Inv))); break;
                     case "level": GameManager.Instance.currentLevel = int.Parse(w[1]); break;
                     case "show": Console.WriteLine(Show(line.Substring(4).Trim())); break;
@@ -148,14 +148,14 @@ namespace Start
         }
 
         // The physics engine reports that A and B touch.
-        public static void Hit(string a, string b)
+        public static void Hit(string a, string b, string phase = "Enter")
         {
             Collider2D ca = Find(a).GetComponent<Collider2D>() ?? throw new ArgumentException(a + " has no collider");
             Collider2D cb = Find(b).GetComponent<Collider2D>() ?? throw new ArgumentException(b + " has no collider");
             Bounds bb = cb.bounds;
             Vector3 pa = ca.transform.position;
             Vector2 point = new Vector2(Mathf.Clamp(pa.x, bb.min.x, bb.max.x), Mathf.Clamp(pa.y, bb.min.y, bb.max.y));
-            Physics2D.ReportContact(ca, cb, point);
+            Physics2D.ReportContact(ca, cb, point, phase);
             Frames(1);
         }
 
@@ -165,7 +165,17 @@ namespace Start
             string text = go.GetComponent<UnityEngine.UI.Text>()?.text ?? go.GetComponent<TextMesh>()?.text ?? go.GetComponent<UnityEngine.UI.InputField>()?.text;
             AudioSource audio = go.GetComponent<AudioSource>();
             Vector3 p = go.transform.position;
-            return string.Format(Inv, "{0}: active={1} position=({2:0.##}, {3:0.##}, {4:0.##}){5}{6}", name, go.activeInHierarchy, p.x, p.y, p.z,
+            // The rotation, scale, velocity and what is switched off, where they tell something.
+            float z = go.transform.eulerAngles.z, scale = go.transform.localScale.x;
+            Rigidbody2D body = go.GetComponent<Rigidbody2D>();
+            Renderer look = go.GetComponent<Renderer>();
+            Collider2D collider = go.GetComponent<Collider2D>();
+            string state = (Mathf.Abs(z > 180 ? z - 360 : z) < 0.05f ? "" : string.Format(Inv, " rotation={0:0.#}", z))
+                + (scale == 1 ? "" : string.Format(Inv, " scale={0:0.##}", scale))
+                + (body == null ? "" : string.Format(Inv, " velocity=({0:0.##}, {1:0.##})", body.velocity.x, body.velocity.y))
+                + (look != null && !look.enabled ? " renderer=off" : "")
+                + (collider != null && !collider.enabled ? " collider=off" : "");
+            return string.Format(Inv, "{0}: active={1} position=({2:0.##}, {3:0.##}, {4:0.##}){5}{6}{7}", name, go.activeInHierarchy, p.x, p.y, p.z, state,
                 text == null ? "" : " text=\"" + text + "\"",
                 audio == null ? "" : " audio: playing=" + audio.isPlaying + " plays=" + audio.PlayCount + " mute=" + audio.mute);
         }

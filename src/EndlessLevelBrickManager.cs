@@ -179,6 +179,7 @@ public class EndlessLevelBrickManager : MonoBehaviour
                 // if  obstacle type is bomb runs this code.
                 if(obstacleType==ObstacleType.BOMB)
                 {
+                    isBrickExploded = true;     // a bomb in the blast must not set this one off again.
                     DestructiveEffect(1, 2);    // explodes all bricks nearby bomb.
                     // Adding the full threshold guarantees the bomb is destroyed whatever damage
                     // it had already taken.
@@ -241,6 +242,7 @@ public class EndlessLevelBrickManager : MonoBehaviour
                 // if  obstacle type is bomb runs this code.
                 if (obstacleType == ObstacleType.BOMB)
                 {
+                    isBrickExploded = true;     // a bomb in the blast must not set this one off again.
                     DestructiveEffect(1, 2);    // explodes all bricks nearby bomb.
                     currentCollision += totalCollisionToDestroy;      // destroys bomb.
 

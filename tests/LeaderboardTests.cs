@@ -11,12 +11,16 @@ public class LeaderboardTests
 {
     static string NewEmail() => "l" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.org";
 
-    // A local user signs up on the main menu, GameManager posts their time of the level, and they log out.
+    // A new local user signs up on the main menu.
+    static void SignUp(string name) =>
+        World.Run("scene MainMenu", "frames 2", "call MainMenuSettings.LoginButtonPressed", "call SigninSettings.NewUserButtonPressed",
+            "frames 1", "type CreateUserEmail " + NewEmail(), "type CreateUserName " + name,
+            "type CreateUserPassword pw", "type CreateUserConfirmPassword pw", "call CreateUserSettings.StartCreateingUserProcess", "frames 2");
+
+    // A new local user signs up, GameManager posts their time of the level, and they log out.
     static void Post(int level, string name, float time)
     {
-        World.Run("scene MainMenu", "call SettingsPanel.SettingsButtonPressed", "call GameSettingPanel.LoginButtonPressed",
-            "call SigninSettings.NewUserButtonPressed", "type CreateUserEmail " + NewEmail(), "type CreateUserName " + name,
-            "type CreateUserPassword pw", "type CreateUserConfirmPassword pw", "call CreateUserSettings.StartCreateingUserProcess");
+        SignUp(name);
         GameManager.Instance.currentLevel = level;
         GameManager.Instance.currentLevelEndTime = time;
         World.Run("call GameManager.PostScore", "frames 1", "call SettingsPanel.SettingsButtonPressed", "call GameSettingPanel.LogOutButtonPressed");
@@ -33,9 +37,7 @@ public class LeaderboardTests
     {
         World.New();
         for (int i = 1; i <= 10; i++) Post(161, i == 2 ? "Ann Lee Smith" : "User" + i, i);
-        World.Run("scene MainMenu", "call SettingsPanel.SettingsButtonPressed", "call GameSettingPanel.LoginButtonPressed",
-            "call SigninSettings.NewUserButtonPressed", "type CreateUserEmail " + NewEmail(), "type CreateUserName Bo",
-            "type CreateUserPassword pw", "type CreateUserConfirmPassword pw", "call CreateUserSettings.StartCreateingUserProcess");
+        SignUp("Bo");
         World.Run("place SINGLE 0 3", "level 161", "scene Act6", "frames 70", "touch 360 1000", "release", "frames 60");
         GameManager.Instance.currentLevelEndTime = 20;
         World.Run("hit Ball SINGLE1", "frames 400");

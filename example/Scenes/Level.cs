@@ -66,6 +66,7 @@ namespace Start
             List<(string prefab, float x, float y)> layout = Placements.Count > 0 ? Placements : DefaultRow;
             for (int i = 0; i < layout.Count; i++)
             {
+                if (BesideObstacles.TryGetValue(layout[i].prefab, out var part)) { part(obstacleManager, new Vector3(layout[i].x, layout[i].y, 0)); continue; }
                 GameObject brick = UnityEngine.Object.Instantiate(Placeables[layout[i].prefab](), obstacleManager.transform);
                 brick.name = layout[i].prefab + (i + 1);
                 brick.transform.position = new Vector3(layout[i].x, layout[i].y, 0);

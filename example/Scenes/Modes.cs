@@ -49,8 +49,9 @@ namespace Start
             Add<BonusLevelTextAnims>(p);
         });
 
-        // The act's boss above the bricks' reach and two minions below it. Acts 1 to 5 and level 165 have a
-        // boss of BossManager's kind (BossType of the act, with the act's ActNBoss); level 180 has Act6Boss.
+        // The act's boss below the bricks and two minions below it, all tagged Monster. Acts 1 to 5 and level
+        // 165 have a boss of BossManager's kind (the act's BossType, with the act's ActNBoss); level 180 has
+        // Act6Boss. The boss casts as soon as the interval has passed (canAttack).
         static void BossLevel(GameObject level, int levelNo)
         {
             int act = (levelNo - 1) / 30 + 1;
@@ -62,7 +63,7 @@ namespace Start
             if (levelNo == 180)
             {
                 Add<Animator>(boss);
-                Add<LineRenderer>(Obj("SonicBeam", boss));
+                Add<LineRenderer>(Obj("SonicBeam", boss), l => l.positionCount = 2);
                 Add<Act6Boss>(boss, b =>
                 {
                     b.life = 10;

@@ -72,7 +72,7 @@ namespace Start
                     p.GetComponent<BoxCollider2D>().size = new Vector2(1, 1);
                     break;
                 default:
-                    BrickBody(p, type);
+                    SpecialBrick(BrickBody(p, type));
                     break;
             }
         });

@@ -114,9 +114,10 @@ namespace UnityEngine
                 velocity += Physics2D.gravity * gravityScale * dt;
                 if (drag > 0) velocity *= 1f / (1f + dt * drag);
             }
+            // A frozen axis keeps no velocity, so a body let go starts from rest.
+            if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
+            if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
             Vector2 move = velocity * dt;
-            if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) move.x = 0;
-            if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) move.y = 0;
             if (move != Vector2.zero) transform.position += (Vector3)move;
             if (angularVelocity != 0 && (constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && !freezeRotation)
                 transform.Rotate(0, 0, angularVelocity * dt);

@@ -121,7 +121,8 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        readonly List<Vector3> points = new List<Vector3>();
+        // Not readonly: a copy (Instantiate) keeps the positions, as the engine saves them.
+        List<Vector3> points = new List<Vector3> { Vector3.zero, Vector3.zero };
         public float startWidth, endWidth;
         public Color startColor, endColor;
         public bool useWorldSpace = true;
