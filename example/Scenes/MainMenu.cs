@@ -12,11 +12,28 @@ namespace Start
             Camera();
             GameObject canvas = Obj("Canvas");
             Add<Canvas>(canvas);
+            SettingsPanel settingsPanel = Settings(canvas, null);
+            GameObject menu = Obj("MainMenuSettings", canvas);
+            Add<MainMenuSettings>(menu, m =>
+            {
+                m.settingsPanel = settingsPanel;
+                m.loginButton = Obj("LoginButton", menu);
+            });
+            GameObject animations = Obj("MainMenuAnimations");
+            Add<MainMenuAnimations>(animations, a => a.tree = Obj("Tree", animations));
+            // The player's country, asked once each time the game's first scene starts.
+            Add<GeoCountry>(Obj("GeoCountry"));
+        }
+
+        // The settings: the game-settings and sign-in panels (with account creation), as the menu and the map hold them.
+        static SettingsPanel Settings(GameObject canvas, LevelSelectUIManager uiManager)
+        {
             GameObject settings = Obj("SettingsPanel", canvas);
             GameObject gameSettings = Panel("GameSettingsPanel", settings);
             GameObject signin = Panel("SigninSettingsPanel", settings);
             SettingsPanel settingsPanel = Add<SettingsPanel>(settings, s =>
             {
+                s.levelSelectUIManager = uiManager;
                 s.gameSettingsPanel = gameSettings;
                 s.signinSettingsPanel = signin;
             });
@@ -54,16 +71,7 @@ namespace Start
                 c.createUserConfirmPasstext = Add<InputField>(Obj("CreateUserConfirmPassword", createUser));
                 c.errorText = Add<Text>(Obj("CreateUserErrorText", createUser));
             });
-            GameObject menu = Obj("MainMenuSettings", canvas);
-            Add<MainMenuSettings>(menu, m =>
-            {
-                m.settingsPanel = settingsPanel;
-                m.loginButton = Obj("LoginButton", menu);
-            });
-            GameObject animations = Obj("MainMenuAnimations");
-            Add<MainMenuAnimations>(animations, a => a.tree = Obj("Tree", animations));
-            // The player's country, asked once each time the game's first scene starts.
-            Add<GeoCountry>(Obj("GeoCountry"));
+            return settingsPanel;
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Start
             LevelSelectUIManager uiManager = Add<LevelSelectUIManager>(ui);
             GameObject selectLevel = Obj("SelectLevelManager");
             SelectLevelManager manager = Add<SelectLevelManager>(selectLevel);
-            SettingsPanel settings = MapSettings(canvas, uiManager);
+            SettingsPanel settings = Settings(canvas, uiManager);
             GameObject topBar = Obj("TopBar", ui);
             uiManager.selectLevelManager = manager;
             uiManager.selectLevelSettings = settings;
@@ -279,42 +279,6 @@ namespace Start
                 c.publicUsersButton = Obj("PublicUsersButton", c.customLeaderBoardButtons);
             });
             return panel;
-        }
-
-        // The map's settings: game settings and sign-in, as the main menu's, and the map's UI manager.
-        static SettingsPanel MapSettings(GameObject canvas, LevelSelectUIManager uiManager)
-        {
-            GameObject settings = Obj("SettingsPanel", canvas);
-            GameObject gameSettings = Panel("GameSettingsPanel", settings);
-            GameObject signin = Panel("SigninSettingsPanel", settings);
-            SettingsPanel settingsPanel = Add<SettingsPanel>(settings, s =>
-            {
-                s.levelSelectUIManager = uiManager;
-                s.gameSettingsPanel = gameSettings;
-                s.signinSettingsPanel = signin;
-            });
-            Add<GameSettingPanel>(gameSettings, g => g.settingPanel = settingsPanel);
-            GameObject createUser = Panel("CreateUserPanel", signin, true);
-            Add<SigninSettings>(signin, s =>
-            {
-                s.settingPanel = settingsPanel;
-                s.signUpPanel = createUser;
-                s.loginPanel = Panel("LoginPanel", signin, true);
-                s.signInEmailText = Add<InputField>(Obj("SignInEmail", s.loginPanel));
-                s.signInPassText = Add<InputField>(Obj("SignInPassword", s.loginPanel));
-                s.errorText = Add<Text>(Obj("SigninErrorText", signin));
-            });
-            Add<CreateUserSettings>(createUser, c =>
-            {
-                c.settingPanel = settingsPanel;
-                c.siginInPanel = signin;
-                c.createUserEmailText = Add<InputField>(Obj("CreateUserEmail", createUser));
-                c.createUserNameText = Add<InputField>(Obj("CreateUserName", createUser));
-                c.createUserPassText = Add<InputField>(Obj("CreateUserPassword", createUser));
-                c.createUserConfirmPasstext = Add<InputField>(Obj("CreateUserConfirmPassword", createUser));
-                c.errorText = Add<Text>(Obj("CreateUserErrorText", createUser));
-            });
-            return settingsPanel;
         }
     }
 }
