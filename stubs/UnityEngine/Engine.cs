@@ -24,7 +24,7 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
         public static bool QuitRequested => Application.quitRequested;
 
-        class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+        class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
         internal static void Register(GameObject go) => objects.Add(go);
         internal static IEnumerable<GameObject> Objects() => objects.Where(o => !o.destroyed).ToList();
@@ -242,17 +242,9 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, Coroutine parent = null)
         {
             var c = new Coroutine { owner = owner, routine = routine, parent = parent };
-            c.methodName = MethodNameOf(routine);
             coroutines.Add(c);
             Advance(c);
             return c;
-        }
-
-        static string MethodNameOf(IEnumerator routine)
-        {
-            string n = routine?.GetType().Name ?? "";
-            int a = n.IndexOf('<'), b = n.IndexOf('>');
-            return a >= 0 && b > a ? n.Substring(a + 1, b - a - 1) : n;
         }
 
         internal static void StopCoroutines(Predicate<Coroutine> which)
@@ -283,11 +275,8 @@ namespace UnityEngine
             switch (c.waitFor)
             {
                 case WaitForSeconds w: return Time.time >= c.resumeAt;
-                case WaitForSecondsRealtime r: return Time.realtimeSinceStartup >= c.resumeAt;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
-                case WaitUntil u: return u.predicate();
-                case WaitWhile w: return !w.predicate();
                 case CustomYieldInstruction y: return !y.keepWaiting;
                 default: return true;
             }
@@ -318,25 +307,20 @@ namespace UnityEngine
             switch (y)
             {
                 case WaitForSeconds w: c.resumeAt = Time.time + w.seconds; break;
-                case WaitForSecondsRealtime r: c.resumeAt = Time.realtimeSinceStartup + r.seconds; break;
                 case WaitForEndOfFrame _: c.endOfFrame = true; break;
                 case CustomYieldInstruction _: break;
                 case IEnumerator nested: c.child = StartCoroutine(c.owner, nested, c); break;
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) =>
-            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        internal static void CancelInvokes(MonoBehaviour owner, string method) =>
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            invokes.Any(i => i.owner == owner && i.method == method);
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time) =>
+            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time });
 
         static void RunInvokes()
         {
             foreach (Invocation i in invokes.Where(i => i.at <= Time.time).ToList())
             {
-                if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 if (Object.IsAlive(i.owner) && i.owner.gameObject.activeInHierarchy) Send(i.owner, i.method);
             }
         }

@@ -14,26 +14,18 @@ namespace UnityEngine
         public void AddField(string name, int value) => AddField(name, value.ToString());
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-        public static readonly List<string> Requests = new List<string>();
 
-        public string url { get; }
         public string text { get; private set; } = "";
-        public byte[] bytes { get; private set; } = new byte[0];
         public string error { get; private set; }
-        public bool isDone => true;
-        public float progress => 1f;
         public override bool keepWaiting => false;
-        public Texture2D texture => new Texture2D(2, 2);
 
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
-            Requests.Add(url);
             string target = Redirect(url);
             if (target == null) { error = "Cannot resolve destination host"; return; }
             try
@@ -42,8 +34,7 @@ namespace UnityEngine
                 if (form != null) request.Content = new FormUrlEncodedContent(form.fields);
                 using (HttpResponseMessage response = client.Send(request))
                 {
-                    bytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-                    text = System.Text.Encoding.UTF8.GetString(bytes);
+                    text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                     if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
@@ -57,6 +48,5 @@ namespace UnityEngine
         }
 
         public void LoadImageIntoTexture(Texture2D tex) { }
-        public void Dispose() { }
     }
 }

@@ -8,15 +8,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public struct LayerMask
-    {
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        public static int NameToLayer(string name) => name == "UI" ? 5 : name == "Ignore Raycast" ? 2 : 0;
-        public static int GetMask(params string[] names) => names.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
-    }
-
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
@@ -45,7 +36,6 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        public float edgeRadius;
         internal override Vector2 LocalSize => size;
     }
 
@@ -71,7 +61,7 @@ namespace UnityEngine
 
     public class PhysicsMaterial2D : Object
     {
-        public float bounciness, friction;
+        public float bounciness;
     }
 
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
@@ -82,10 +72,9 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity, gravityScale = 1f, mass = 1f, drag, angularDrag = 0.05f;
+        public float angularVelocity, gravityScale = 1f, mass = 1f;
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public RigidbodyConstraints2D constraints;
-        public bool simulated = true, freezeRotation;
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
@@ -102,43 +91,27 @@ namespace UnityEngine
             angularVelocity += torque / mass * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
         }
         public void MovePosition(Vector2 p) => position = p;
-        public void MoveRotation(float angle) => rotation = angle;
-        public void Sleep() { velocity = Vector2.zero; angularVelocity = 0; }
-        public void WakeUp() { }
 
         internal void Step(float dt)
         {
-            if (!simulated || bodyType == RigidbodyType2D.Static) return;
+            if (bodyType == RigidbodyType2D.Static) return;
             if (bodyType == RigidbodyType2D.Dynamic)
             {
                 velocity += Physics2D.gravity * gravityScale * dt;
-                if (drag > 0) velocity *= 1f / (1f + dt * drag);
             }
             // A frozen axis keeps no velocity, so a body let go starts from rest.
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
             Vector2 move = velocity * dt;
             if (move != Vector2.zero) transform.position += (Vector3)move;
-            if (angularVelocity != 0 && (constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && !freezeRotation)
-                transform.Rotate(0, 0, angularVelocity * dt);
+            if (angularVelocity != 0 && (constraints & RigidbodyConstraints2D.FreezeRotation) == 0)
+                transform.Rotate(new Vector3(0, 0, angularVelocity * dt));
         }
     }
 
-    public class Joint2D : Behaviour
-    {
-        public Rigidbody2D connectedBody;
-        public bool enableCollision;
-    }
-    public class HingeJoint2D : Joint2D
-    {
-        public Vector2 anchor, connectedAnchor;
-        public bool useMotor, useLimits;
-    }
-    public class DistanceJoint2D : Joint2D
-    {
-        public float distance = 1f;
-        public Vector2 anchor, connectedAnchor;
-    }
+    // Joints are not simulated: they only keep whether they are switched on.
+    public class HingeJoint2D : Behaviour { }
+    public class DistanceJoint2D : Behaviour { }
 
     public struct ContactPoint2D
     {
@@ -171,7 +144,6 @@ namespace UnityEngine
         public static Vector2 gravity = new Vector2(0, -9.81f);
         public static bool queriesStartInColliders = false;
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
 
         static IEnumerable<Collider2D> Colliders(int mask)
         {
@@ -191,22 +163,13 @@ namespace UnityEngine
             Colliders(layerMask).Where(c => Contains(c.bounds, point)).OrderBy(c => c.transform.position.z).FirstOrDefault();
         public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) =>
             Colliders(layerMask).FirstOrDefault(c => Overlaps(c.bounds, Box(point, size)));
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) =>
-            Colliders(layerMask).Where(c => Overlaps(c.bounds, Box(point, size))).ToArray();
         public static Collider2D[] OverlapAreaAll(Vector2 a, Vector2 b, int layerMask = DefaultRaycastLayers)
         {
             var area = new Bounds((a + b) / 2, new Vector2(Math.Abs(a.x - b.x), Math.Abs(a.y - b.y)));
             return Colliders(layerMask).Where(c => Overlaps(c.bounds, area)).ToArray();
         }
-        public static Collider2D OverlapCircle(Vector2 p, float radius, int layerMask = DefaultRaycastLayers) =>
-            OverlapBox(p, new Vector2(radius * 2, radius * 2), 0, layerMask);
-        public static Collider2D[] OverlapCircleAll(Vector2 p, float radius, int layerMask = DefaultRaycastLayers) =>
-            OverlapBoxAll(p, new Vector2(radius * 2, radius * 2), 0, layerMask);
         static bool Overlaps(Bounds a, Bounds b) => a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y;
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity);
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask = DefaultRaycastLayers) =>
-            BoxCast(origin, Vector2.zero, 0, direction, distance, layerMask);
         public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction) =>
             BoxCast(origin, size, angle, direction, float.PositiveInfinity);
 

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float depth, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
+        public float depth;
         public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = Color.black;
@@ -44,26 +44,10 @@ namespace UnityEngine
             return new Vector3((o.x / (2 * orthographicSize * aspect) + 0.5f) * pixelWidth + Screen.width * rect.x,
                                (o.y / (2 * orthographicSize) + 0.5f) * pixelHeight + Screen.height * rect.y, o.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z));
         public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward);
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
-
-    public class Material : Object
-    {
-        public Color color = Color.white;
-        public Shader shader;
-        public Texture mainTexture;
-        public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { color = source.color; shader = source.shader; }
-        public void SetFloat(string name, float value) { }
-        public void SetColor(string name, Color value) { }
-    }
+    public class Shader : Object { }
 
     public class Texture : Object
     {
@@ -77,29 +61,19 @@ namespace UnityEngine
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-        public void ReadPixels(Rect source, int x, int y) { }
-        public void Apply() { }
-        public byte[] EncodeToPNG() => (byte[])BlankPng.Clone();
-        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
     }
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, DXT1 = 10 }
 
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
         public Bounds bounds = new Bounds(Vector3.zero, Vector3.one);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture?.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture?.name };
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material material = new Material();
-        public Material sharedMaterial;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
 
@@ -107,16 +81,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
         public Vector2 size = Vector2.one;
-    }
-
-    public class MeshRenderer : Renderer { }
-
-    public class TrailRenderer : Renderer
-    {
-        public float time = 1f;
-        public void Clear() { }
     }
 
     public class LineRenderer : Renderer
@@ -135,35 +100,23 @@ namespace UnityEngine
         public Vector3 GetPosition(int index) => points[index];
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
     public class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
-        public float characterSize = 1;
-        public TextAnchor anchor;
     }
 
     // Particles are not simulated: the system only records that it plays.
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public bool isStopped => !isPlaying;
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
         public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
         internal float duration = 1f, startLifetime = 1f, startSize = 1f, rate = 10f;
-        internal bool loop, emissionEnabled = true, colorOverLifetimeEnabled;
-        internal MinMaxGradient gradient;
+        internal bool emissionEnabled = true, colorOverLifetimeEnabled;
         public void Play() { isPlaying = true; }
-        public void Play(bool withChildren) => Play();
         public void Stop() { isPlaying = false; }
-        public void Stop(bool withChildren) => Stop();
-        public void Pause() { isPlaying = false; }
-        public void Clear() { }
-        public void Emit(int count) { }
         public void Simulate(float t, bool withChildren, bool restart) { }
 
         public struct MainModule
@@ -171,9 +124,7 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
             public float duration { get => ps.duration; set => ps.duration = value; }
-            public bool loop { get => ps.loop; set => ps.loop = value; }
             public MinMaxCurve startLifetime { get => ps.startLifetime; set => ps.startLifetime = value.constant; }
-            public MinMaxGradient startColor { get => ps.gradient; set => ps.gradient = value; }
             public float startSizeMultiplier { get => ps.startSize; set => ps.startSize = value; }
         }
         public struct EmissionModule
@@ -188,7 +139,6 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal ColorOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.colorOverLifetimeEnabled; set => ps.colorOverLifetimeEnabled = value; }
-            public MinMaxGradient color { get => ps.gradient; set => ps.gradient = value; }
         }
         public struct MinMaxCurve
         {
@@ -196,25 +146,7 @@ namespace UnityEngine
             public MinMaxCurve(float c) { constant = c; }
             public static implicit operator MinMaxCurve(float c) => new MinMaxCurve(c);
         }
-        public struct MinMaxGradient
-        {
-            public Color color;
-            public Gradient gradient;
-            public MinMaxGradient(Color c) { color = c; gradient = null; }
-            public MinMaxGradient(Gradient g) { color = Color.white; gradient = g; }
-            public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient(c);
-            public static implicit operator MinMaxGradient(Gradient g) => new MinMaxGradient(g);
-        }
     }
-
-    public class Gradient
-    {
-        public GradientColorKey[] colorKeys = new GradientColorKey[0];
-        public GradientAlphaKey[] alphaKeys = new GradientAlphaKey[0];
-        public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { colorKeys = c; alphaKeys = a; }
-    }
-    public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color c, float t) { color = c; time = t; } }
-    public struct GradientAlphaKey { public float alpha, time; public GradientAlphaKey(float a, float t) { alpha = a; time = t; } }
 
     public struct AnimatorStateInfo
     {
@@ -236,10 +168,6 @@ namespace UnityEngine
         public void Play(string stateName) { state = stateName; started = Time.time; }
         public void Play(string stateName, int layer) => Play(stateName);
         public void Play(string stateName, int layer, float normalizedTime) => Play(stateName);
-        public void SetTrigger(string name) => Play(name);
-        public void SetBool(string name, bool value) { }
-        public void SetFloat(string name, float value) { }
-        public void SetInteger(string name, int value) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
             bool playing = state != null && Time.time - started < StateLength / Math.Max(speed, 1e-3f);
@@ -256,20 +184,11 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool mute, loop, playOnAwake;
-        public float volume = 1f, pitch = 1f;
+        public bool mute;
         public bool isPlaying { get; private set; }
         public int PlayCount { get; private set; }
         public void Play() { isPlaying = true; PlayCount++; }
-        public void PlayOneShot(AudioClip c) { PlayCount++; }
-        public void PlayOneShot(AudioClip c, float volumeScale) { PlayCount++; }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume = 1f;
-        public static bool pause;
     }
 }

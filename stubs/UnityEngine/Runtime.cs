@@ -16,10 +16,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime => frameDelta;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta * timeScale;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time - levelLoadTime;
-        internal static float levelLoadTime;
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame(float dt)
@@ -27,10 +24,9 @@ namespace UnityEngine
             frameCount++;
             frameDelta = dt;
             time += dt * timeScale;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
-        internal static void Reset() { timeScale = 1; time = unscaledTime = realtimeSinceStartup = levelLoadTime = 0; frameCount = 0; frameDelta = 0; }
+        internal static void Reset() { timeScale = 1; time = realtimeSinceStartup = 0; frameCount = 0; frameDelta = 0; }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -54,19 +50,14 @@ namespace UnityEngine
         static Vector3 lastMouse;
         static Touch? touch;
         public static Vector3 mousePosition { get; private set; }
-        public static bool multiTouchEnabled = true;
         public static Touch[] touches => touch.HasValue ? new[] { touch.Value } : new Touch[0];
         public static int touchCount => touch.HasValue ? 1 : 0;
-        public static Touch GetTouch(int i) => touches[i];
-        public static bool anyKey => keys.Count > 0 || buttons.Count > 0;
-        public static bool anyKeyDown => keysDown.Count > 0 || buttonsDown.Count > 0;
 
         public static bool GetMouseButton(int b) => buttons.Contains(b);
         public static bool GetMouseButtonDown(int b) => buttonsDown.Contains(b);
         public static bool GetMouseButtonUp(int b) => buttonsUp.Contains(b);
         public static bool GetKey(KeyCode k) => keys.Contains(k);
         public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => keysUp.Contains(k);
         public static float GetAxis(string axis)
         {
             if (axis == "Mouse Y") return buttons.Count > 0 || touch.HasValue ? (mousePosition.y - lastMouse.y) * 0.1f : 0;
@@ -123,14 +114,11 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
     public static class Screen
     {
         public static int width = Setting("SCREEN_WIDTH", 720);
         public static int height = Setting("SCREEN_HEIGHT", 1280);
-        public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-        public static int sleepTimeout;
         static int Setting(string name, int fallback) => int.TryParse(Environment.GetEnvironmentVariable(name), out int v) ? v : fallback;
     }
 
@@ -142,24 +130,18 @@ namespace UnityEngine
     {
         public static bool isEditor => false;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isMobilePlatform => true;
         public static int targetFrameRate = -1;
-        public static bool runInBackground;
-        public static string persistentDataPath => PlayerPrefs.Folder;
-        public static string dataPath => AppContext.BaseDirectory;
         // The system language comes from the setting SYSTEM_LANGUAGE (a language's name), else English.
         public static SystemLanguage systemLanguage =>
             Enum.TryParse(Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE"), true, out SystemLanguage l) ? l : SystemLanguage.English;
         internal static bool quitRequested;
         public static readonly List<string> OpenedURLs = new List<string>();
-        public static readonly List<string> Screenshots = new List<string>();
         public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("[engine] OpenURL " + url); }
         public static void Quit() { quitRequested = true; Debug.Log("[engine] Application.Quit"); }
         // The renderer is not rebuilt: a capture writes a blank image of the screen's size.
         public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
         public static void CaptureScreenshot(string filename, int superSize)
         {
-            Screenshots.Add(filename);
             string dir = Path.GetDirectoryName(Path.GetFullPath(filename));
             Directory.CreateDirectory(dir);
             File.WriteAllBytes(filename, Texture2D.BlankPng);
@@ -173,12 +155,8 @@ namespace UnityEngine
         public static readonly List<string> Lines = new List<string>();
         public static Action<string> Output = Console.WriteLine;
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
-        public static void LogException(Exception e) => Engine.Report(e);
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
         static void Write(string s) { Lines.Add(s); Output?.Invoke(s); }
     }
 
@@ -210,14 +188,11 @@ namespace UnityEngine
         public static IReadOnlyDictionary<string, string> All => Values;
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value.ToString());
-        public static void SetFloat(string key, float value) => Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         static void Set(string key, string value) { Values[key] = value; Save(); }
 
         public static void Save()

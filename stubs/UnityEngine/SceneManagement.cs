@@ -12,7 +12,6 @@ namespace UnityEngine
         bool allow = true;
         public bool isDone { get; internal set; }
         public float progress => isDone ? 1f : 0.9f;
-        public int priority;
         public bool allowSceneActivation
         {
             get => allow;
@@ -23,38 +22,27 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool isLoaded => true;
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
     {
         // The host's builder: makes the scene's objects for a name; false when there is no such scene.
         public static Func<string, bool> Builder;
-        public static readonly List<string> SceneNames = new List<string>();
         static Scene active;
         static AsyncOperation pending;
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() => active;
-        public static int sceneCount => 1;
 
         public static void LoadScene(string name) => Queue(new AsyncOperation { scene = name });
-        public static void LoadScene(int index) => LoadScene(SceneNames[index]);
-        public static void LoadScene(string name, LoadSceneMode mode) => LoadScene(name);
         public static AsyncOperation LoadSceneAsync(string name)
         {
             var op = new AsyncOperation { scene = name };
             Queue(op);
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(int index) => LoadSceneAsync(SceneNames[index]);
 
         internal static void Queue(AsyncOperation op)
         {
@@ -76,14 +64,11 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject go in Engine.Objects().Where(g => g.transform.parent == null && !g.keepOnLoad).ToList())
                 Engine.DestroyNow(go);
-            int index = SceneNames.IndexOf(name);
-            active = new Scene { name = name, buildIndex = index };
-            Time.levelLoadTime = Time.time;
+            active = new Scene { name = name };
             Debug.Log("[engine] scene " + name);
             bool built = false;
             Engine.Load(() => built = Builder != null && Builder(name));
             if (!built) Debug.LogError("Scene '" + name + "' couldn't be loaded: the start builds no such scene");
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
 
         internal static void Reset() { pending = null; active = default; }
