@@ -162,7 +162,7 @@ namespace Start
             });
         });
 
-        // The armadillo's animations at the start and the end of a level.
+        // The player's animations at the start and the end of a level.
         static GameObject InGameAnimationsPrefab() => Prefab("InGameAnimations", p =>
         {
             Add<InGameAnimations>(p, a =>
