@@ -87,7 +87,7 @@ namespace Start
             GameObject deadEffect = Obj("MonsterDeadEffect", p, active: false);
             Add<OpponentManager>(p, o =>
             {
-                o.characterAnimator = Add<Animator>(p);
+                o.characterAnimator = Add<Animator>(p, a => a.entryState = "Walk");
                 o.minionLifeBar = lifeBar;
                 o.minionLifeBarFront = Obj("MinionLifeBarFront", lifeBar);
                 o.monsterDeadEffect = Add<ParticleSystem>(deadEffect);
