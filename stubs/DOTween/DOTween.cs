@@ -155,6 +155,17 @@ namespace DG.Tweening
             return punch * (s * (1f - t));
         }
 
+        // One axis moves to its end value; the other two keep what they are at each step.
+        static Tween Axis(UnityEngine.Object target, float duration, Func<Vector3> get, Action<Vector3> set, int axis, float endValue)
+        {
+            float start = get()[axis];
+            return new Tween(target, duration, t => {
+                Vector3 v = get();
+                v[axis] = Lerp(start, endValue, t);
+                set(v);
+            });
+        }
+
         static Tween Punch(UnityEngine.Object target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 punch, int vibrato, float elasticity)
         {
             Vector3 start = get();
@@ -199,20 +210,12 @@ namespace DG.Tweening
 
         public static Tween DOMoveX(this Transform target, float endValue, float duration)
         {
-            float start = target.position.x;
-            return new Tween(target, duration, t => {
-                Vector3 p = target.position;
-                target.position = new Vector3(Lerp(start, endValue, t), p.y, p.z);
-            });
+            return Axis(target, duration, () => target.position, v => target.position = v, 0, endValue);
         }
 
         public static Tween DOMoveY(this Transform target, float endValue, float duration)
         {
-            float start = target.position.y;
-            return new Tween(target, duration, t => {
-                Vector3 p = target.position;
-                target.position = new Vector3(p.x, Lerp(start, endValue, t), p.z);
-            });
+            return Axis(target, duration, () => target.position, v => target.position = v, 1, endValue);
         }
 
         public static Tween DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
@@ -223,11 +226,7 @@ namespace DG.Tweening
 
         public static Tween DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            float start = target.localPosition.y;
-            return new Tween(target, duration, t => {
-                Vector3 p = target.localPosition;
-                target.localPosition = new Vector3(p.x, Lerp(start, endValue, t), p.z);
-            });
+            return Axis(target, duration, () => target.localPosition, v => target.localPosition = v, 1, endValue);
         }
 
         public static Tween DOScale(this Transform target, Vector3 endValue, float duration)
@@ -243,20 +242,12 @@ namespace DG.Tweening
 
         public static Tween DOScaleX(this Transform target, float endValue, float duration)
         {
-            float start = target.localScale.x;
-            return new Tween(target, duration, t => {
-                Vector3 s = target.localScale;
-                target.localScale = new Vector3(Lerp(start, endValue, t), s.y, s.z);
-            });
+            return Axis(target, duration, () => target.localScale, v => target.localScale = v, 0, endValue);
         }
 
         public static Tween DOScaleY(this Transform target, float endValue, float duration)
         {
-            float start = target.localScale.y;
-            return new Tween(target, duration, t => {
-                Vector3 s = target.localScale;
-                target.localScale = new Vector3(s.x, Lerp(start, endValue, t), s.z);
-            });
+            return Axis(target, duration, () => target.localScale, v => target.localScale = v, 1, endValue);
         }
 
         // Fast: each axis turns the short way round to the end angle.
