@@ -107,35 +107,11 @@ namespace Start
             }
         }
 
-        // A minion: three hits, its life bar shown for a second after each; its Animator goes back to Walk
-        // after a clip, as the minions' controller does.
-        static GameObject MinionPrefab() => Prefab("Minion", p =>
-        {
-            p.tag = "Monster";
-            p.transform.localScale = new Vector3(0.6f, 0.6f, 1);
-            Add<SpriteRenderer>(p, s => s.sprite = new Sprite());
-            Add<BoxCollider2D>(p);
-            GameObject lifeBar = Obj("MinionLifeBar", p, active: false);
-            Add<OpponentManager>(p, o =>
-            {
-                o.life = 3;
-                o.characterAnimator = Add<Animator>(p, a => a.entryState = "Walk");
-                o.minionLifeBar = lifeBar;
-                o.minionLifeBarFront = Obj("MinionLifeBarFront", lifeBar);
-                o.monsterDeadEffect = Add<ParticleSystem>(Obj("MonsterDeadEffect", p, active: false));
-                o.moveStrictions = new[] { MoveDirection.Left, MoveDirection.Right, MoveDirection.Up, MoveDirection.Down };
-            });
-        });
+        // A minion: three hits, its life bar shown for a second after each.
+        static GameObject MinionPrefab() => Prefab("Minion", p => OpponentBody(p).life = 3);
 
         // A boss's spell: it slows the stick that it reaches.
-        static GameObject SpellPrefab() => Prefab("Spell", p =>
-        {
-            p.tag = "Fireball";
-            p.transform.localScale = new Vector3(0.3f, 0.3f, 1);
-            Add<Rigidbody2D>(p, r => r.gravityScale = 0);
-            Add<CircleCollider2D>(p, c => c.isTrigger = true);
-            Add<SpriteRenderer>(p);
-        });
+        static GameObject SpellPrefab() => Prefab("Spell", p => Projectile(p, "Fireball", 0.3f));
 
         // The endless courses: the obstacle manager at the origin (the bricks step down in its local space),
         // the spawner, which lays five rows and then a row at each interval, faster after 30, 60, 90 and 120 s

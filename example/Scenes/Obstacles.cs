@@ -229,14 +229,7 @@ namespace Start
             Add<FireCircleController>(p, f => f.fireBall = FireCircleBallPrefab());
         });
 
-        static GameObject FireCircleBallPrefab() => Prefab("FireCircleBall", p =>
-        {
-            p.tag = "FireCircle";
-            p.transform.localScale = new Vector3(0.3f, 0.3f, 1);
-            Add<Rigidbody2D>(p, r => r.gravityScale = 0);
-            Add<CircleCollider2D>(p, c => c.isTrigger = true);
-            Add<SpriteRenderer>(p);
-        });
+        static GameObject FireCircleBallPrefab() => Prefab("FireCircleBall", p => Projectile(p, "FireCircle", 0.3f));
 
         static GameObject FireMissileLauncherPrefab() => Prefab("FireMissileLauncher", p =>
         {
@@ -263,11 +256,7 @@ namespace Start
 
         static void RockBody(GameObject p, float gravity)
         {
-            p.tag = "Rock";
-            p.transform.localScale = new Vector3(0.3f, 0.3f, 1);
-            Add<Rigidbody2D>(p, r => r.gravityScale = gravity);
-            Add<CircleCollider2D>(p, c => c.isTrigger = true);
-            Add<SpriteRenderer>(p);
+            Projectile(p, "Rock", 0.3f, gravity);
             Add<SpaceRock>(p, s => s.explosionEffect = Effect("RockExplosion"));
         }
 

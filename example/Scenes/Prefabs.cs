@@ -77,7 +77,11 @@ namespace Start
             }
         });
 
-        static GameObject MonsterPrefab() => Prefab("Monster", p =>
+        static GameObject MonsterPrefab() => Prefab("Monster", p => OpponentBody(p));
+
+        // A monster or a minion: it walks between the obstacles (its Animator goes back to Walk after a clip, as
+        // the controller does) and shows its life bar after a hit.
+        static OpponentManager OpponentBody(GameObject p)
         {
             p.tag = "Monster";
             p.transform.localScale = new Vector3(0.6f, 0.6f, 1);
@@ -85,7 +89,7 @@ namespace Start
             Add<BoxCollider2D>(p);
             GameObject lifeBar = Obj("MinionLifeBar", p, active: false);
             GameObject deadEffect = Obj("MonsterDeadEffect", p, active: false);
-            Add<OpponentManager>(p, o =>
+            return Add<OpponentManager>(p, o =>
             {
                 o.characterAnimator = Add<Animator>(p, a => a.entryState = "Walk");
                 o.minionLifeBar = lifeBar;
@@ -93,16 +97,19 @@ namespace Start
                 o.monsterDeadEffect = Add<ParticleSystem>(deadEffect);
                 o.moveStrictions = new[] { MoveDirection.Left, MoveDirection.Right, MoveDirection.Up, MoveDirection.Down };
             });
-        });
+        }
 
-        static GameObject CannonballPrefab() => Prefab("Cannonball", p =>
+        static GameObject CannonballPrefab() => Prefab("Cannonball", p => Projectile(p, "Cannonball", 0.2f));
+
+        // A projectile: a small round trigger that flies by its rigidbody.
+        public static void Projectile(GameObject p, string tag, float size, float gravity = 0)
         {
-            p.tag = "Cannonball";
-            p.transform.localScale = new Vector3(0.2f, 0.2f, 1);
-            Add<Rigidbody2D>(p, r => r.gravityScale = 0);
+            p.tag = tag;
+            p.transform.localScale = new Vector3(size, size, 1);
+            Add<Rigidbody2D>(p, r => r.gravityScale = gravity);
             Add<CircleCollider2D>(p, c => c.isTrigger = true);
             Add<SpriteRenderer>(p);
-        });
+        }
 
         static GameObject BrickDestroyerPrefab() => Prefab("BrickDestroyer", p =>
         {
