@@ -376,35 +376,10 @@ namespace Facebook.Unity
             return result;
         }
 
+        // JSON text of a string, as the JSON replacement writes it; null for none.
         internal static string Quote(string s)
         {
-            if (s == null)
-            {
-                return "null";
-            }
-            var sb = new StringBuilder("\"");
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    default:
-                        if (c < ' ')
-                        {
-                            sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        }
-                        else
-                        {
-                            sb.Append(c);
-                        }
-                        break;
-                }
-            }
-            return sb.Append("\"").ToString();
+            return s == null ? "null" : SimpleJSON.JSON.Quote(s);
         }
     }
 }
