@@ -38,14 +38,13 @@ public class DistanceVortexObstacle : MonoBehaviour {
     {
         if (GameManager.Instance.isCountingTime)
         {
-            // The twist is 0 at the starting distance and grows fast near the centre: with a
-            // starting distance of 10 and a maximum of 720, a ball 5 away gives 720 and a ball 1
-            // away gives 6480.
+            // The twist is 0 at the starting distance and grows to the maximum at the centre: with a
+            // starting distance of 10 and a maximum of 720, a ball 5 away gives 360.
             ballDistance = Vector2.Distance(GameManager.Instance.ballController.transform.position, gameObject.transform.position);
             if (ballDistance > maxBallDistance)
                 vortex.angle = 0;
             else
-                vortex.angle = (maxBallDistance - ballDistance) * maxVortex / ballDistance;
+                vortex.angle = (maxBallDistance - ballDistance) * maxVortex / maxBallDistance;
         }
         else
             vortex.angle = 0;

@@ -125,9 +125,8 @@ public class GravitySwitch : MonoBehaviour
 	/// Generates random gravity's initial direction.
 	/// </summary>
 	void ActivateRandomGravity() {
-		// The integer overload excludes the upper bound, so this yields 0, 1 or 2 and case 3 is
-		// never reached.
-		randomGravity = Random.Range(0, 3);
+		// The integer overload excludes the upper bound, so this yields 0 to 3.
+		randomGravity = Random.Range(0, 4);
 		thisImage.enabled = true;
 		switch (randomGravity) {
 			case 0:

@@ -198,9 +198,8 @@ public class LevelSelectUIManager : MonoBehaviour
 
     public void SetUIElements()
     {
-        // Once isLivesFull is set, this method stops refreshing both the life and gem texts for
-        // the rest of this screen's life. It is never cleared here, so texts changed after that
-        // must go through UpdateUIElements directly.
+        // Once isLivesFull is set, this method stops setting the FULL text and the purchase-life
+        // button for the rest of this screen's life; the life and gem texts are refreshed each call.
         if (!isLivesFull)
         {
             // Lives count as full at the cap, or with permanent or temporary unlimited lives. In
@@ -217,9 +216,9 @@ public class LevelSelectUIManager : MonoBehaviour
                 purchaseLifeButton.SetActive(true);
                 UpdateTime();
             }
-
-            UpdateUIElements();
         }
+
+        UpdateUIElements();
     }
 
     public void UpdateUIElements()

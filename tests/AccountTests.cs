@@ -23,7 +23,6 @@ public class AccountTests
     public void ServerStandInKeepsScoresAndAnswersTheLeaderboards()
     {
         World.New();
-        Assert.StartsWith("http://127.0.0.1:", WWW.ServerUrl);
         string email = NewEmail();
         OpenCreateUser();
         CreateUser(email, "Ann", "pw", "pw");

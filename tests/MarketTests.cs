@@ -103,6 +103,7 @@ public class MarketTests
         World.Run("call SpellMarketManager.BuyPackageButtonPressed " + pack, "frames 2");
         Assert.Equal(100 - price, Player.CurrentGem);
         Assert.Equal(new[] { spells, spells, spells }, new[] { Player.FireAmmoInventory, Player.FireBallInventory, Player.SlowDownInventory });
+        Assert.Equal((100 - price).ToString(), World.Get<Text>("CurrentGem").text);
         Assert.False(World.Find("MarketPanel").activeSelf);
         World.NoErrors();
     }

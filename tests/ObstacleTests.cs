@@ -440,6 +440,34 @@ public class ObstacleTests
         World.NoErrors();
     }
 
+    // Each random switch draws its first direction a second in; every one of the four comes up.
+    [Fact]
+    public void RandomGravitySwitchesDrawEachOfTheFourDirections()
+    {
+        World.New();
+        UnityEngine.Random.InitState(1);
+        World.Run(Enumerable.Range(0, 12).Select(i => "place GravitySwitch " + (i % 4 - 1.5f) + " " + i / 4).ToArray());
+        World.Run("scene MainMenu", "level 12", "scene Act1", "frames 70");
+        var drawn = Enumerable.Range(1, 12).Select(i => World.Get<GravitySwitch>("GravitySwitch" + i).nextGravity).Distinct();
+        Assert.Equal(4, drawn.Count());
+        World.NoErrors();
+    }
+
+    // The twist grows from none at the ball's starting distance to the maximum as it passes the centre.
+    [Fact]
+    public void ADistanceVortexTwistsAtMostItsMaximum()
+    {
+        Play(false, "DistanceVortex 0 2");
+        float most = 0;
+        for (int i = 0; i < 60; i++)
+        {
+            World.Run("frames 1");
+            most = Mathf.Max(most, Camera.main.GetComponent<Vortex>().angle);
+        }
+        Assert.InRange(most, 700f, 720f);
+        World.NoErrors();
+    }
+
     [Fact]
     public void AGravitySwitchPullsTheBallFor5Seconds()
     {
@@ -450,7 +478,7 @@ public class ObstacleTests
         Assert.False(World.Get<BoxCollider2D>("GravitySwitch1").enabled);
         Assert.False(World.Get<SpriteRenderer>("GravityImage").enabled);
         World.Run("frames 59");
-        Vector2 pull = gravity == GravityType.LEFT ? Vector2.left : gravity == GravityType.RIGHT ? Vector2.right : Vector2.up;
+        Vector2 pull = gravity == GravityType.LEFT ? Vector2.left : gravity == GravityType.RIGHT ? Vector2.right : gravity == GravityType.UP ? Vector2.up : new Vector2(0, -1);
         Near(pull * 9.8f * 0.02f * 60, Ball.velocity);
         World.Run("frames 241");
         Assert.Equal(GravityType.NONE, Player.currentGravity);
