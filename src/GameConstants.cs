@@ -33,16 +33,20 @@ public class GameConstants : MonoBehaviour {
     }
 
     [Header ("* Player Datas *")]
-    public int CurrentLife;
     public int MaxLife = 5;
-    public int CurrentGem;
     public int CurrentStars;
-    public int FireBallInventory;
-    public int FireAmmoInventory;
-    public int SlowDownInventory;
-    public bool isNoAdsPurchased;
-    public bool isUnlimitedLivesPurchased;
     public int totalLevelCount = 180;
+
+    // Lives, gems, spells and the purchase flags are read from and written to PlayerPrefs as they
+    // change, so closing the game keeps them.
+    public int CurrentLife { get { return PlayerPrefs.GetInt (UserKey ("CurrentLife"), MaxLife); } set { PlayerPrefs.SetInt (UserKey ("CurrentLife"), value); } }
+    public int CurrentGem { get { return PlayerPrefs.GetInt (UserKey ("CurrentGem")); } set { PlayerPrefs.SetInt (UserKey ("CurrentGem"), value); } }
+    public int FireBallInventory { get { return PlayerPrefs.GetInt (UserKey ("FireBallInventory")); } set { PlayerPrefs.SetInt (UserKey ("FireBallInventory"), value); } }
+    public int FireAmmoInventory { get { return PlayerPrefs.GetInt (UserKey ("FireAmmoInventory")); } set { PlayerPrefs.SetInt (UserKey ("FireAmmoInventory"), value); } }
+    public int SlowDownInventory { get { return PlayerPrefs.GetInt (UserKey ("SlowDownInventory")); } set { PlayerPrefs.SetInt (UserKey ("SlowDownInventory"), value); } }
+    // Store purchases belong to the device's store account, not to a game user.
+    public bool isNoAdsPurchased { get { return PlayerPrefs.GetInt ("IsNoAdsPurchased") == 1; } set { PlayerPrefs.SetInt ("IsNoAdsPurchased", value ? 1 : 0); } }
+    public bool isUnlimitedLivesPurchased { get { return PlayerPrefs.GetInt ("IsUnlimitedLivesPurchased") == 1; } set { PlayerPrefs.SetInt ("IsUnlimitedLivesPurchased", value ? 1 : 0); } }
 
     [Header ("* Lives *")]
     // Seconds until the next life comes back; 0 while lives are full.
@@ -84,18 +88,9 @@ public class GameConstants : MonoBehaviour {
             UserLoginType = PlayerPrefs.GetString ("UserLoginType", LoginType.NONE.ToString ());
         }
 
-        CurrentLife = PlayerPrefs.GetInt (UserKey ("CurrentLife"), MaxLife);
-        CurrentGem = PlayerPrefs.GetInt (UserKey ("CurrentGem"));
-        FireBallInventory = PlayerPrefs.GetInt (UserKey ("FireBallInventory"));
-        FireAmmoInventory = PlayerPrefs.GetInt (UserKey ("FireAmmoInventory"));
-        SlowDownInventory = PlayerPrefs.GetInt (UserKey ("SlowDownInventory"));
         lastLifeRefillTime = GetTime (UserKey ("LastLifeRefillTime"), DateTime.UtcNow);
         savedLifeRefillTime = lastLifeRefillTime;
         unlimitedLivesEndTime = GetTime (UserKey ("UnlimitedLivesEndTime"), DateTime.MinValue);
-
-        // Store purchases belong to the device's store account, not to a game user.
-        isNoAdsPurchased = PlayerPrefs.GetInt ("IsNoAdsPurchased") == 1;
-        isUnlimitedLivesPurchased = PlayerPrefs.GetInt ("IsUnlimitedLivesPurchased") == 1;
 
         CalculateCurrentStars ();
         savedStars = CurrentStars;
@@ -106,16 +101,9 @@ public class GameConstants : MonoBehaviour {
     // start this and switch to another user on the next line.
     public IEnumerator SetUserData (bool isScoreDataChanged) {
         SaveSession ();
-        PlayerPrefs.SetInt (UserKey ("CurrentLife"), CurrentLife);
-        PlayerPrefs.SetInt (UserKey ("CurrentGem"), CurrentGem);
-        PlayerPrefs.SetInt (UserKey ("FireBallInventory"), FireBallInventory);
-        PlayerPrefs.SetInt (UserKey ("FireAmmoInventory"), FireAmmoInventory);
-        PlayerPrefs.SetInt (UserKey ("SlowDownInventory"), SlowDownInventory);
         SetTime (UserKey ("LastLifeRefillTime"), lastLifeRefillTime);
         savedLifeRefillTime = lastLifeRefillTime;
         SetTime (UserKey ("UnlimitedLivesEndTime"), unlimitedLivesEndTime);
-        PlayerPrefs.SetInt ("IsNoAdsPurchased", isNoAdsPurchased ? 1 : 0);
-        PlayerPrefs.SetInt ("IsUnlimitedLivesPurchased", isUnlimitedLivesPurchased ? 1 : 0);
         if (isScoreDataChanged) {
             savedStars = CurrentStars;
             Debug.Log ("User score data saved: " + CurrentStars + " stars");
@@ -155,7 +143,6 @@ public class GameConstants : MonoBehaviour {
 
         if (lastLifeRefillTime != savedLifeRefillTime) {
             SetTime (UserKey ("LastLifeRefillTime"), lastLifeRefillTime);
-            PlayerPrefs.SetInt (UserKey ("CurrentLife"), CurrentLife);
             savedLifeRefillTime = lastLifeRefillTime;
         }
 

@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // Issue 5: the level map (SelectLevelScene) and the player's progress on it.
@@ -198,6 +200,22 @@ public class LevelMapTests
         Assert.Equal(10, GameConstants.Instance.CurrentGem);
         Assert.False(World.Find("DoubleGiftPanel").activeSelf);
         Assert.Equal(Today, PlayerPrefs.GetString("LastGiftDay"));
+        World.NoErrors();
+    }
+
+    // Gems gained on the map are kept in the next start, which reads the saved PlayerPrefs back.
+    [Fact]
+    public void GemsGainedOnTheMapAreKeptAfterTheGameIsClosed()
+    {
+        World.New();
+        PlayerPrefs.SetString("LastGiftDay", Yesterday);
+        PlayerPrefs.SetInt("CurrentGem", 7);
+        UnityEngine.Random.InitState(8);
+        World.Run("scene SelectLevelScene", "frames 2", "call LevelSelectUIManager.WatchVideoToDoubleGift");
+        PlayerPrefs.UseFolder(World.Prefs);
+        Host.Start();
+        World.Run("scene SelectLevelScene", "frames 2");
+        Assert.Equal("17", World.Get<Text>("CurrentGem").text);
         World.NoErrors();
     }
 

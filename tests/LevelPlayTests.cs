@@ -383,6 +383,21 @@ public class LevelPlayTests
         World.NoErrors();
     }
 
+    // A life lost in a level stays lost in the next start, which reads the saved PlayerPrefs back.
+    [Fact]
+    public void ALostLifeStaysLostAfterTheGameIsClosed()
+    {
+        World.New();
+        PlayerPrefs.SetInt("CurrentLife", 2);
+        Launch(12, "SINGLE 0 3");
+        World.Run("hit Ball BottomWall", "frames 120");
+        PlayerPrefs.UseFolder(World.Prefs);
+        Host.Start();
+        World.Run("scene MainMenu", "frames 2");
+        Assert.Equal(1, GameConstants.Instance.CurrentLife);
+        World.NoErrors();
+    }
+
     [Fact]
     public void PauseFreezesAndResumeCountsDownThreeSeconds()
     {

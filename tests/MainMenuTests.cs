@@ -55,7 +55,7 @@ public class MainMenuTests
         GameConstants.Instance.CurrentLife = 2;
         World.Run("key Escape");
         Assert.True(Engine.QuitRequested);
-        Assert.Equal(2, PlayerPrefs.GetInt("CurrentLife"));
+        Assert.Equal("NONE", PlayerPrefs.GetString("UserLoginType", null));
         Assert.True(World.Logged("Lives full notification at"));
         World.NoErrors();
     }
