@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -212,8 +211,7 @@ public class LevelMapTests
         PlayerPrefs.SetInt("CurrentGem", 7);
         UnityEngine.Random.InitState(8);
         World.Run("scene SelectLevelScene", "frames 2", "call LevelSelectUIManager.WatchVideoToDoubleGift");
-        PlayerPrefs.UseFolder(World.Prefs);
-        Host.Start();
+        World.Restart();
         World.Run("scene SelectLevelScene", "frames 2");
         Assert.Equal("17", World.Get<Text>("CurrentGem").text);
         World.NoErrors();

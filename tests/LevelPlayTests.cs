@@ -1,5 +1,4 @@
 using System.Linq;
-using Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -391,8 +390,7 @@ public class LevelPlayTests
         PlayerPrefs.SetInt("CurrentLife", 2);
         Launch(12, "SINGLE 0 3");
         World.Run("hit Ball BottomWall", "frames 120");
-        PlayerPrefs.UseFolder(World.Prefs);
-        Host.Start();
+        World.Restart();
         World.Run("scene MainMenu", "frames 2");
         Assert.Equal(1, GameConstants.Instance.CurrentLife);
         World.NoErrors();

@@ -91,8 +91,7 @@ public class MainMenuTests
         Assert.Equal(1, PlayerPrefs.GetInt("MusicMuteCondition"));
         Assert.Equal("GameSettingPanel.checkBoxUnSelected", World.Get<GameSettingPanel>("GameSettingsPanel").soundConditionImage.sprite.name);
 
-        PlayerPrefs.UseFolder(World.Prefs);
-        Start.Host.Start();
+        World.Restart();
         World.Run("scene MainMenu", "frames 2", "call SoundManager.PlaySound BUTTONCLICK");
         Assert.True(SoundManager.Instance.menuBgMusic.mute);
         Assert.True(SoundManager.Instance.buttonClick.mute);

@@ -15,9 +15,15 @@ public static class World
     public static void New()
     {
         Prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+        Restart();
+        Debug.Lines.Clear();
+    }
+
+    // A new start on the same PlayerPrefs folder, read back from its file as a closed game's would be.
+    public static void Restart()
+    {
         PlayerPrefs.UseFolder(Prefs);
         Host.Start();
-        Debug.Lines.Clear();
     }
 
     // The start's commands, one a line.
