@@ -102,13 +102,15 @@ public class BrickManager : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		
+		// The blasts of one hit all run within a frame, so from the next frame on later explosions
+		// can damage the brick again.
+		isBrickExploded = false;
 	}
 
 	/// <summary>
 	/// Reaching the hit count marks the brick destroyed, except SHIFTCURRENT, whose removal is left
-	/// to its parent. Below the count, both flags are cleared so later explosions can damage it
-	/// again, and the lock overlays are refreshed.
+	/// to its parent. Below the count, the destroyed flag is cleared and the lock overlays are
+	/// refreshed.
 	/// </summary>
 	public bool CheckIfObstacleDestroyed ()
 	{
@@ -120,7 +122,6 @@ public class BrickManager : MonoBehaviour
 				isBrickDestroyed = true;
 			}
 		} else {
-			isBrickExploded = false;
 			isBrickDestroyed = false;
 			UpdateBrickSprite ();
 		}
@@ -213,9 +214,9 @@ public class BrickManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A brick explodes at most once until its next regular hit clears isBrickExploded. This stops
-	/// overlapping blast areas, including bomb chains that reach back to it, from stacking damage
-	/// in one hit.
+	/// A brick explodes at most once until the next frame's Update clears isBrickExploded. This
+	/// stops overlapping blast areas, including bomb chains that reach back to it, from stacking
+	/// damage in one hit.
 	/// </summary>
 	public void ExplodeBrick (int damage)
 	{
@@ -242,6 +243,7 @@ public class BrickManager : MonoBehaviour
 			//don`t do anything if gameobject already destroyed
 			if (!isBrickDestroyed) {
 				if (obstacleType == ObstacleType.BOMB) {
+					isBrickExploded = true;
 					DestructiveEffect (1, 2);
 					// Adding the whole total guarantees the bomb reaches its destroy threshold on
 					// any hit.
@@ -653,7 +655,7 @@ public class BrickManager : MonoBehaviour
 
 		while (true) {
 			
-			if (dest <= -0.975f) {
+			if (transform.localPosition.y <= -0.975f) {
 				break;
 			}
 			
@@ -667,7 +669,7 @@ public class BrickManager : MonoBehaviour
 
 					transform.DOLocalMoveY (dest, 0.5f);
 
-					dest = transform.localPosition.y - brickWidth;
+					dest -= brickWidth;
 
 					if (dest <= -0.975f) {
 						dest = -0.975f;

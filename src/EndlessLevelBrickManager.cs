@@ -72,8 +72,9 @@ public class EndlessLevelBrickManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-
-
+        // The blasts of one hit all run within a frame, so from the next frame on a later bomb or
+        // spin blast can damage the brick again.
+        isBrickExploded = false;
     }
 
     // this function checks whether obstacle is destroyed
@@ -92,10 +93,6 @@ public class EndlessLevelBrickManager : MonoBehaviour
         }
         else
         {
-            // Clearing isBrickExploded on a surviving brick lets a later bomb or spin blast damage
-            // it again; within one blast the flag stays set, so overlapping areas hit it only
-            // once.
-            isBrickExploded = false;
             isBrickDestroyed = false;
             UpdateBrickSprite();
         }
@@ -282,12 +279,10 @@ public class EndlessLevelBrickManager : MonoBehaviour
                         // damages brick
                         currentCollision += 1;  // damages brick
                     }
+
+                    DestoryGameObjectIfDestoryed(false); // destroys brick if destroys
                 }
             }
-
-            // Called outside the destroyed check, so a brick already marked destroyed that is hit
-            // again goes through the destroy step once more.
-            DestoryGameObjectIfDestoryed(false); // destroys brick if destroys
         }
     }
 

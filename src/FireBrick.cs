@@ -47,13 +47,13 @@ public class FireBrick : MonoBehaviour
         yield return new WaitForSeconds(2);
         brickWidth = gameObject.GetComponent<SpriteRenderer>().sprite.bounds.size.x * gameObject.transform.localScale.x * gameObject.transform.parent.localScale.x;
         dest = transform.localPosition.y - brickWidth;
-        // Clamped to the lowest allowed local Y; once the target reaches -0.975 the loop ends.
+        // Clamped to the lowest allowed local Y; once the brick reaches -0.975 the loop ends.
         if (dest <= -.975f)
     	    dest = -0.975f;
         while (true)
         {
-            // A brick starting at or near the bottom never slides.
-            if (dest <= -.975f)
+            // The slide ends once the brick has reached the bottom.
+            if (transform.localPosition.y <= -.975f)
                 break;
             yield return new WaitForSeconds(slidingRate);
             if (GameManager.Instance.isCountingTime == true)
@@ -64,9 +64,8 @@ public class FireBrick : MonoBehaviour
                 if (collidedGO == false || collidedGO.transform.name.Equals("Top"))
                 {
                     transform.DOLocalMoveY(dest, .5f);
-                    // The next target is computed from the position at the start of the tween, one
-                    // width below the current one.
-                    dest = transform.localPosition.y - brickWidth;
+                    // The next target is one width below the one the tween moves to.
+                    dest -= brickWidth;
                     if (dest <= -.975f)
                         dest = -0.975f;
                 }

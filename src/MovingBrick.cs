@@ -138,7 +138,7 @@ public class MovingBrick : MonoBehaviour
                 // The first leg is scaled by the distance to the wall divided by the screen width,
                 // so a shorter first gap takes proportionally less time. A gap of 3 with animTime
                 // 1 and screen width 10 gives 0.3.
-                calculatedSpeed = ((bricks[0].transform.position.x - limitRaycast.point.x + brickWidth / 2) * animTime) / screenWidth;
+                calculatedSpeed = ((bricks[0].transform.position.x - limitRaycast.point.x - brickWidth / 2) * animTime) / screenWidth;
             }
         }
         else

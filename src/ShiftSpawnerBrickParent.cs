@@ -24,9 +24,9 @@ public class ShiftSpawnerBrickParent : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Unlike the other bricks, this width ignores the parent's scale because spawning uses
-        // world positions.
-        brickWidth = newBrick.GetComponent<SpriteRenderer>().sprite.bounds.size.x * newBrick.transform.localScale.x;
+        // The width includes this parent's world scale, because spawning uses world positions and
+        // the new bricks are its children.
+        brickWidth = newBrick.GetComponent<SpriteRenderer>().sprite.bounds.size.x * newBrick.transform.localScale.x * transform.lossyScale.x;
         if(this.transform.childCount > 0)
             currentBrick = this.transform.GetChild(0).gameObject;
     }

@@ -26,9 +26,8 @@ public class SpaceBrick : MonoBehaviour
         // step.
         delayTime = Random.Range(0.1f, 2f);
         // Slot 0 holds the brick's own renderer and slots 1 to childCount hold children 0 to
-        // childCount-2; the last child is not read, and a child without a renderer leaves a null
-        // slot.
-        renderers = new SpriteRenderer[transform.childCount];
+        // childCount-1; a child without a renderer leaves a null slot.
+        renderers = new SpriteRenderer[transform.childCount + 1];
         renderers[0] = GetComponent<SpriteRenderer>();
         for (int i = 1; i < renderers.Length; i++)
         {
@@ -79,7 +78,7 @@ public class SpaceBrick : MonoBehaviour
         {
             foreach (var spr in renderers)
             {
-                spr.enabled = true;
+                if (spr != null) spr.enabled = true;
             }
             // Scaling bricks keep the particle effect as it is; only blinking bricks show and hide
             // it.
@@ -93,7 +92,7 @@ public class SpaceBrick : MonoBehaviour
         {
             foreach (var spr in renderers)
             {
-                spr.enabled = false;
+                if (spr != null) spr.enabled = false;
             }
             if (!isScalingBrick)
             {

@@ -221,13 +221,16 @@ public class LevelPlayTests
         World.NoErrors();
     }
 
-    [Fact]
-    public void ABombHurtsTheBricksAroundIt()
+    // A bomb in the blast goes off too; a brick in both blasts takes one blast's damage.
+    [Theory]
+    [InlineData("DOUBLE 0.6 3", "SINGLE -0.6 3.3", "SINGLE4")]
+    [InlineData("BOMB 0.6 3", "TRIPLE 0.3 3.3", "TRIPLE3,SINGLE4")]
+    public void ABombHurtsTheBricksAroundIt(string second, string third, string left)
     {
         World.New();
-        Launch(12, "BOMB 0 3", "DOUBLE 0.6 3", "SINGLE -0.6 3.3", "SINGLE 2.1 0");
+        Launch(12, "BOMB 0 3", second, third, "SINGLE 2.1 0");
         World.Run("hit Ball BOMB1");
-        Assert.Equal(new[] { "SINGLE4" }, Bricks);
+        Assert.Equal(left.Split(','), Bricks);
         World.NoErrors();
     }
 

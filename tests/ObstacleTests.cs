@@ -74,16 +74,20 @@ public class ObstacleTests
         World.NoErrors();
     }
 
-    // The blinking brick is hidden from 3 to 5 s after its delay (0.1 to 2 s); the scaling one shrinks after 0.5 s.
+    // The blinking brick is hidden from 3 to 5 s after its delay (0.1 to 2 s), with a pictured last child; the
+    // scaling one, here with no children, shrinks after 0.5 s.
     [Fact]
     public void SpaceBricksBlinkWithTheirColliderOrShrinkAndGrow()
     {
-        Play(false, "SPACEBRICK 0 3", "SPACESCALINGBRICK 0.6 3");
+        Start.Scenes.Placeables["PicturedSpaceBrick"] = () => { GameObject p = Start.Scenes.Placeables["SPACEBRICK"](); new GameObject("Picture").AddComponent<SpriteRenderer>().transform.SetParent(p.transform); return p; };
+        Start.Scenes.Placeables["BareScalingBrick"] = () => { GameObject p = Start.Scenes.Placeables["SPACESCALINGBRICK"](); UnityEngine.Object.DestroyImmediate(p.transform.GetChild(0).gameObject); return p; };
+        Play(false, "PicturedSpaceBrick 0 3", "BareScalingBrick 0.6 3");
         World.Run("frames 138");
-        Assert.True(World.Find("SPACESCALINGBRICK2").transform.localScale.x < 0.55f);
+        Assert.True(World.Find("BareScalingBrick2").transform.localScale.x < 0.55f);
         World.Run("frames 93");
-        GameObject blinking = World.Find("SPACEBRICK1");
+        GameObject blinking = World.Find("PicturedSpaceBrick1");
         Assert.False(blinking.GetComponent<SpriteRenderer>().enabled);
+        Assert.False(blinking.transform.Find("Picture").GetComponent<SpriteRenderer>().enabled);
         Assert.False(blinking.GetComponent<BoxCollider2D>().enabled);
         Assert.False(blinking.transform.Find("BrickEffect").gameObject.activeSelf);
         World.NoErrors();
@@ -180,15 +184,20 @@ public class ObstacleTests
         World.NoErrors();
     }
 
-    [Fact]
-    public void AShiftingBrickLeavesASolidBlockAndComesBackLower()
+    // It comes back one of its own widths lower, also on a scaled spawner.
+    [Theory]
+    [InlineData(1f)]
+    [InlineData(0.5f)]
+    public void AShiftingBrickLeavesASolidBlockAndComesBackLower(float scale)
     {
-        Play(true, "ShiftSpawner 0 3");
+        Start.Scenes.Placeables["ScaledShiftSpawner"] = () => { GameObject p = Start.Scenes.Placeables["ShiftSpawner"](); p.transform.localScale = new Vector3(scale, scale, 1); return p; };
+        Play(true, "ScaledShiftSpawner 0 3");
+        float step = 0.6f * scale;
         World.Run("hit ShiftingBrick Ball");
-        Near(new Vector2(0, 2.4f), World.Find("ShiftingBrick(Clone)").transform.position);
+        Near(new Vector2(0, 3 - step), World.Find("ShiftingBrick(Clone)").transform.position);
         World.Run("hit ShiftingBrick(Clone) Ball");
-        Near(new Vector2(0, 1.8f), World.Find("ShiftingBrick(Clone)").transform.position);
-        Assert.Equal(new[] { 3f, 2.4f }, Game.obstacleManager.undestructibleBricks.Select(b => (float)Math.Round(b.transform.position.y, 2)));
+        Near(new Vector2(0, 3 - 2 * step), World.Find("ShiftingBrick(Clone)").transform.position);
+        Assert.Equal(new[] { 3f, (float)Math.Round(3 - step, 2) }, Game.obstacleManager.undestructibleBricks.Select(b => (float)Math.Round(b.transform.position.y, 2)));
         World.Run("hit ShiftingBrick(Clone) Ball");
         Assert.Empty(Bricks);
         Assert.Empty(Game.obstacleManager.undestructibleBricks);

@@ -93,7 +93,7 @@ namespace Start
                     break;
                 case ObstacleType.SPACEBRICK:
                 case ObstacleType.SPACESCALINGBRICK:
-                    // The last child is the effect, which the renderers' count leaves out.
+                    // The only child is the effect, which has no sprite renderer.
                     ParticleSystem effect = Add<ParticleSystem>(Obj("BrickEffect", p));
                     Add<SpaceBrick>(p, s =>
                     {
