@@ -193,7 +193,7 @@ public class CreateUserSettings : MonoBehaviour
             Debug.Log("Contains \\");
             return false;
         }
-        if (createUserPassText.text.Equals(createUserConfirmPasstext.text))
+        if (createUserPassText.text.Length > 0 && createUserPassText.text.Equals(createUserConfirmPasstext.text))
         {
             return true;
         }

@@ -211,7 +211,7 @@ public class LevelDesigner : MonoBehaviour
                     // used. SetPosition then shifts monsters half a cell right and down onto the
                     // centre of the 2x2 block.
                     hitCollider = Physics2D.OverlapPoint(mousePosition);
-                    if (hitCollider.tag.Equals("HelperSquare"))
+                    if (hitCollider && hitCollider.tag.Equals("HelperSquare"))
                     {
                         InstantateNewObstacle(hitCollider.gameObject);
                     }
@@ -239,7 +239,7 @@ public class LevelDesigner : MonoBehaviour
                         }
                     }
                     hitCollider = Physics2D.OverlapPoint(mousePosition);
-                    if (hitCollider.tag.Equals("HelperSquare"))
+                    if (hitCollider && hitCollider.tag.Equals("HelperSquare"))
                     {
                         InstantateNewObstacle(hitCollider.gameObject);
                     }

@@ -186,7 +186,7 @@ public class UserChecker : MonoBehaviour
                 rowDatas = row.Split(new char[] { '\t' });
                 if (!(rowDatas[0].Equals(String.Empty)))
                 {
-                    if ((rowDatas.Length > 3) && (float.Parse(rowDatas[3]) > 0))
+                    if ((rowDatas.Length > 4) && (float.Parse(rowDatas[3]) > 0))
                     {
                         publicUsers.Add(new PublicUser(rowDatas[0], rowDatas[1], rowDatas[2], float.Parse(rowDatas[3]), int.Parse(rowDatas[4])));
                         elementCount++;
@@ -246,6 +246,7 @@ public class UserChecker : MonoBehaviour
             WWWForm form = new WWWForm();
             form.AddField("levelname", levelName);
             form.AddField("UserUniqueName", friend);
+            form.AddField("isBonus", (GameManager.Instance.isBonusLevel || GameManager.Instance.isEndlessLevel).ToString());
             form.AddField("hash", FriendIdMD5);
 
             WWW www = new WWW(GameConstants.Instance.getSingleScoreURL, form);
@@ -254,10 +255,10 @@ public class UserChecker : MonoBehaviour
             {
                 Debug.Log("Get single level for friend with Id: " + friend + "  OK");
                 string[] result = www.text.Split(new char[] { '\t' });
-                if (result.Length == 3)
+                if (result.Length == 5)
                 {
                     elementCount++;
-                    publicUsers.Add(new PublicUser(result[0], result[1], result[2], Convert.ToSingle(Regex.Replace(friend, @"[^0-9]", "")), 0));
+                    publicUsers.Add(new PublicUser(result[0], result[1], result[2], float.Parse(result[3]), int.Parse(result[4])));
                 }
             }
             else
@@ -306,7 +307,7 @@ public class UserChecker : MonoBehaviour
                 rowDatas = row.Split(new char[] { '\t' });
                 if (!(rowDatas[0].Equals(String.Empty)))
                 {
-                    if ((rowDatas.Length > 3) && (float.Parse(rowDatas[3]) > 0))
+                    if ((rowDatas.Length > 4) && (float.Parse(rowDatas[3]) > 0))
                     {
                         publicUsers.Add(new PublicUser(rowDatas[0], rowDatas[1], rowDatas[2], float.Parse(rowDatas[3]), int.Parse(rowDatas[4])));
                         elementCount++;

@@ -63,6 +63,7 @@ public class AccountTests
     [Theory]
     [InlineData("a@b.org", "Ann", "pw", "px", "Passwords are not the same")]
     [InlineData("a@b.org", "Ann", "p\\w", "p\\w", "Passwords are not the same")]
+    [InlineData("a@b.org", "Ann", "", "", "Passwords are not the same")]
     [InlineData("a@b", "Ann", "pw", "pw", "Email is not in correct Format")]
     [InlineData("a\\c@b.org", "Ann", "pw", "pw", "Email is not in correct Format")]
     [InlineData("a@b.org", "", "pw", "pw", "Name is not in correct Format")]

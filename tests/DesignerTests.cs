@@ -87,6 +87,18 @@ public class DesignerTests
         World.NoErrors();
     }
 
+    // Held low on the screen, the monster's and the cannon's probe finds the bottom wall but the cursor finds nothing.
+    [Theory]
+    [InlineData("SingleMonster")]
+    [InlineData("Cannon")]
+    public void MonstersAndCannonsPaintNothingWhereTheCursorFindsNoCell(string button)
+    {
+        World.New();
+        World.Run("scene LevelDesigner", "frames 1", "call LevelDesigner.BlockButtons " + button, "mouse 200 50 0", "frames 1", "release");
+        Assert.Empty(Painted);
+        World.NoErrors();
+    }
+
     [Fact]
     public void SCapturesIntoScreenshotFolderEveryTenthOfASecondAndHeldPSavesAShotEachFrame()
     {

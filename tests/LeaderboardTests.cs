@@ -75,38 +75,41 @@ public class LeaderboardTests
         World.NoErrors();
     }
 
-    // A Facebook player's friends button lists the friends the server knows, with the player as "You";
-    // the Facebook pictures cannot be loaded, so the rows show the guest image. The public button goes back.
+    // A Facebook player's friends button lists the friends the server knows a time of, best first with their
+    // rank in the level, and the player as "You"; the Facebook pictures cannot be loaded, so the rows show
+    // the guest image. The public button goes back to every player's times.
     [Fact]
     public void TheFriendsButtonListsTheFacebookFriendsAndThePublicButtonGoesBack()
     {
         World.New();
         World.Run("scene MainMenu");
-        foreach (var (id, name) in new[] { ("7002", "Cy Dee Moss"), ("7003", "Di Ek"), ("7001", "Bo Fox") })
+        foreach (var (id, name, time) in new[] { ("7004", "Ed Nye", 10f), ("7002", "Cy Dee Moss", 40f), ("7003", "Di Ek", 20f), ("7001", "Bo Fox", 30f) })
         {
             FacebookStandIn.UserId = id;
             FacebookStandIn.UserName = name;
             World.Run("call FBManager.DisconnectFB", "call FBManager.Connect", "frames 1");
+            GameManager.Instance.currentLevel = 162;
+            GameManager.Instance.currentLevelEndTime = time;
+            World.Run("call GameManager.PostScore", "frames 2");
         }
         FacebookStandIn.Friends.Add(new FacebookStandIn.Friend("7002", "Cy Dee Moss"));
         FacebookStandIn.Friends.Add(new FacebookStandIn.Friend("7003", "Di Ek"));
         FacebookStandIn.Friends.Add(new FacebookStandIn.Friend("7009", "Not Playing"));
-        GameManager.Instance.currentLevel = 162;
-        GameManager.Instance.currentLevelEndTime = 30;
-        World.Run("call GameManager.PostScore", "frames 2");
         World.Run("scene SelectLevelScene", "frames 2", "level 162", "call LevelSelectUIManager.ActivatePanel CONFIRMLEVELENTRANCE", "frames 30");
         Assert.True(World.Find("FacebookFriendsButton").activeSelf);
-        Assert.Equal(new[] { "You" }, Texts(Rows("LeaderBoardPanel"), r => r.userNameText));
+        Assert.Equal(new[] { "Ed N.", "Di E.", "You", "Cy M." }, Texts(Rows("LeaderBoardPanel"), r => r.userNameText));
 
         World.Run("call UserChecker.GetFacebookFriendScores", "frames 30");
         UserInfo[] rows = Rows("LeaderBoardPanel");
-        Assert.Equal(new[] { "You", "Cy M.", "Di E." }, Texts(rows, r => r.userNameText));
+        Assert.Equal(new[] { "Di E.", "You", "Cy M." }, Texts(rows, r => r.userNameText));
+        Assert.Equal(new[] { "2.", "3.", "4." }, Texts(rows, r => r.userDefaultRankText));
+        Assert.Equal(new[] { "+0.000", "+10.000", "+20.000" }, Texts(rows, r => r.userScoreText));
         Assert.All(rows, r => Assert.Same(r.guestImage ?? throw new Exception("no guest image"), r.thisImage.sprite));
         Assert.False(World.Find("FacebookFriendsButton").activeSelf);
         Assert.True(World.Find("PublicUsersButton").activeSelf);
 
         World.Run("call UserChecker.BeginCheckingScores", "frames 30");
-        Assert.Equal(new[] { "You" }, Texts(Rows("LeaderBoardPanel"), r => r.userNameText));
+        Assert.Equal(new[] { "Ed N.", "Di E.", "You", "Cy M." }, Texts(Rows("LeaderBoardPanel"), r => r.userNameText));
         Assert.True(World.Find("FacebookFriendsButton").activeSelf);
         World.NoErrors();
     }

@@ -319,15 +319,22 @@ namespace GameServerStandIn
             return state.Records.FindAll(r => r.Name == f["name"] && r.Level == f["levelname"]).Count.ToString();
         }
 
-        // getSingleScore by UserUniqueName: "id\tname\tpicture" of a known user (UserChecker wants
-        // exactly three fields). By name: "id\tname\tpicture\tscore", score 0 when the user has none
-        // in the level yet (GameManager then posts the first score).
+        // getSingleScore by UserUniqueName (UserChecker's friends board): the user's row of the level as
+        // the boards give it, "id\tname\tpicture\tscore\trank", or "id\tname\tpicture" when the user has
+        // no score in it. By name: "id\tname\tpicture\tscore", score 0 when the user has none in the
+        // level yet (GameManager then posts the first score).
         private string GetSingleScore(NameValueCollection f)
         {
             if (f["UserUniqueName"] != null)
             {
                 User friend = FindUser(f["UserUniqueName"]);
-                return friend == null ? string.Empty : friend.Id + "\t" + friend.RealName + "\t" + friend.Picture;
+                if (friend == null)
+                {
+                    return string.Empty;
+                }
+                List<Score> ranked = Ranked(f["levelname"], f["isBonus"]);
+                int rank = ranked.FindIndex(s => s.Name == friend.Id);
+                return rank < 0 ? friend.Id + "\t" + friend.RealName + "\t" + friend.Picture : Row(ranked[rank], rank);
             }
             User user = FindUser(f["name"]);
             if (user == null)
