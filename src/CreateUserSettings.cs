@@ -93,6 +93,7 @@ public class CreateUserSettings : MonoBehaviour
                     else
                     {
                         Debug.Log("There was an error Creating The User: " + hs_post.error);
+                        errorText.text = hs_post.error;
                     }
                 }
                 else

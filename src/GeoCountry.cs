@@ -29,5 +29,6 @@ public class GeoCountry : MonoBehaviour {
         {
             Debug.Log("There was an error getting country: " + hs_post.error);
         }
+        hs_post.Dispose();
     }
 }

@@ -73,7 +73,7 @@ public class LevelDesigner : MonoBehaviour
         DecleraAreaHeight();
 
         // Başlangıçtaki y koordinatı
-        startingY = screenBorders.topWall.transform.position.y  - screenBorders.topWall.GetComponent<BoxCollider2D>().size.y * screenBorders.topWall.transform.localScale.y / 2 - brickWidth / 2;
+        startingY = screenBorders.topWall.transform.position.y  - screenBorders.topWall.GetComponent<BoxCollider2D>().size.y * screenBorders.topWall.transform.localScale.y / 2 - brickHeight / 2;
 
         // Satırdaki gerekli oluşturma parametreleri
         DeclareCurrentRowWidthParameters(brickHeight / 2.0f);

@@ -364,11 +364,14 @@ public class LevelSelectUIManager : MonoBehaviour
                 animatePanelCoroutine = StartCoroutine(AnimatePanel(purchaseLifePanel));
                 break;
             case LevelSelectorUIPanels.DOUBLEYOURGIFT:
-                // The watch-ad button is only ever hidden here and never re-shown in this class,
-                // so once hidden it stays hidden even if an ad becomes ready later.
+                // The watch-ad button shows only while an ad is ready.
                 if (!IsUnityAdsVideoReady())
                 {
                     watchAdButton.SetActive(false);
+                }
+                else
+                {
+                    watchAdButton.SetActive(true);
                 }
                 marketPanel.SetActive(false);
                 purchaseGemPanel.SetActive(false);

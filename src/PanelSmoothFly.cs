@@ -42,8 +42,9 @@ public class PanelSmoothFly : MonoBehaviour {
             flyCoroutine = null;
         }
 
-        // The panel snaps back to rest on disable, so the next enable starts from the same place.
-        // A tween still in progress is not killed here.
+        // The panel's tween stops and it snaps back to rest on disable, so the next enable starts
+        // from the same place.
+        currTransform.DOKill();
         currTransform.anchoredPosition = initialPos;
     }
 

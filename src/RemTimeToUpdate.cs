@@ -46,6 +46,7 @@ public class RemTimeToUpdate : MonoBehaviour
         }
         else
             EnableTimeTexts(false);
+        www.Dispose();
 
 
 

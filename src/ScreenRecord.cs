@@ -11,6 +11,7 @@ public class ScreenRecord : MonoBehaviour {
     public string folder = "ScreenshotFolder";
     public int frameRate = 15;
     private bool screenshotBegin = false;
+    private Coroutine captureCoroutine;
 
 	// Use this for initialization
 	void Start () {
@@ -23,8 +24,8 @@ public class ScreenRecord : MonoBehaviour {
 	void Update () {
 
 
-        if (Input.GetKeyDown(KeyCode.S))
-            StartCoroutine(StartCapturingVideo());
+        if (Input.GetKeyDown(KeyCode.S) && captureCoroutine == null)
+            captureCoroutine = StartCoroutine(StartCapturingVideo());
 
         if (Input.GetKey(KeyCode.P))
             Application.CaptureScreenshot(gameObject.name + Random.Range(0, 100000000) +".png");
@@ -40,7 +41,7 @@ public class ScreenRecord : MonoBehaviour {
 
     IEnumerator StartCapturingVideo()
     {
-        // The loop never ends, and each S press starts another one.
+        // The loop never ends; a later S press starts no second one.
         while (true)
         {
             string name = string.Format("{0}/{1:D04} shot.png", folder, Time.frameCount);

@@ -14,8 +14,8 @@ public class SelectLevelManager : MonoBehaviour
 
     public GameObject playerAvatar;
     /// <summary>
-    /// Starts true so map dragging stays off until the post-level avatar animation clears it; if
-    /// that animation does not run, nothing in this class sets it false.
+    /// Start clears it and the post-level avatar animation sets it while it runs, so map dragging
+    /// stays off until that animation ends.
     /// </summary>
     public bool isAvatarAnimating = true;
 
@@ -70,6 +70,7 @@ public class SelectLevelManager : MonoBehaviour
         LocateAvatar(lastlyEnteredLevel);
         // Only a finished level triggers the walk to the next level. Otherwise the camera gets a
         // zero-velocity scroll so cameraDestPos is set at its current height.
+        isAvatarAnimating = false;
         if (GameManager.Instance.isCurrentLevelFinished == true)
         {
             SoundManager.Instance.PlaySound(SoundTypes.ARMADILLONEXTLEVEL);
@@ -361,6 +362,7 @@ public class SelectLevelManager : MonoBehaviour
             // levels is indexed by level number, so lastlyEnteredLevel + 1 must be a valid index.
             if (LevelParameters.Instance.levels[lastlyEnteredLevel + 1].RequiredStars <= GameConstants.Instance.CurrentStars)
             {
+                isAvatarAnimating = true;
                 currentLevelGO = GameObject.Find("Level" + lastlyEnteredLevel);
                 if (lastlyEnteredLevel == GameConstants.Instance.totalLevelCount)
                 {

@@ -114,6 +114,7 @@ public class SigninSettings : MonoBehaviour {
             }
         } else {
             Debug.Log("There was an error On Login: " + hs_post.error);
+            errorText.text = hs_post.error;
         }
     }
 }

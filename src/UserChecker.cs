@@ -265,6 +265,7 @@ public class UserChecker : MonoBehaviour
             {
                 Debug.Log("Get single Level Error: " + www.error);
             }
+            www.Dispose();
         }
         SetUsers();
     }

@@ -164,6 +164,7 @@ public class UserInfo : MonoBehaviour
             {
                 thisImage.sprite = guestImage;
             }
+            url.Dispose();
         }
     }
 

@@ -8,8 +8,8 @@ using Xunit;
 // The level designer and the screen recorder (issue 12), in the start's LevelDesigner scene.
 public class DesignerTests
 {
-    // The grid's cell (column, row), counted from the top-left one at (-2.1, 3.75); cells are 0.6 x 0.3.
-    static Vector2 Cell(int col, int row) => new Vector2(-2.1f + 0.6f * col, 3.75f - 0.3f * row);
+    // The grid's cell (column, row), counted from the top-left one at (-2.1, 3.9); cells are 0.6 x 0.3.
+    static Vector2 Cell(int col, int row) => new Vector2(-2.1f + 0.6f * col, 3.9f - 0.3f * row);
 
     static string Mouse(int col, int row, int button)
     {

@@ -65,7 +65,7 @@ public class LevelMapTests
         Assert.Equal(opens, World.Find("Level11Image").activeSelf);
         float y = World.Find(opens ? "Level11" : "Level10").transform.position.y;
         Assert.Equal(y + 0.75f, World.Find("PlayerAvatar").transform.position.y, 3);
-        Assert.Equal(!opens, World.Get<SelectLevelManager>("SelectLevelManager").isAvatarAnimating);
+        Assert.False(World.Get<SelectLevelManager>("SelectLevelManager").isAvatarAnimating);
         World.NoErrors();
     }
 

@@ -124,6 +124,11 @@ namespace DG.Tweening
         {
             Complete(null);
         }
+
+        internal static void Kill(UnityEngine.Object target)
+        {
+            tweens.RemoveAll(t => t.target == target);
+        }
     }
 
     public static class ShortcutExtensions
@@ -314,6 +319,11 @@ namespace DG.Tweening
         public static void DOComplete(this Transform target)
         {
             DOTween.Complete(target);
+        }
+
+        public static void DOKill(this Component target)
+        {
+            DOTween.Kill(target);
         }
 
         public static Tween DOFade(this CanvasGroup target, float endValue, float duration)

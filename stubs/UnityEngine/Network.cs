@@ -14,7 +14,7 @@ namespace UnityEngine
         public void AddField(string name, int value) => AddField(name, value.ToString());
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         public static string ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
@@ -48,5 +48,8 @@ namespace UnityEngine
         }
 
         public void LoadImageIntoTexture(Texture2D tex) { }
+
+        // The response is read and released in the constructor, so nothing is left to free.
+        public void Dispose() { }
     }
 }
