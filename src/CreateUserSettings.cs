@@ -93,6 +93,7 @@ public class CreateUserSettings : MonoBehaviour
                     else
                     {
                         Debug.Log("There was an error Creating The User: " + hs_post.error);
+                        errorText.text = hs_post.error;
                     }
                 }
                 else
@@ -193,7 +194,7 @@ public class CreateUserSettings : MonoBehaviour
             Debug.Log("Contains \\");
             return false;
         }
-        if (createUserPassText.text.Equals(createUserConfirmPasstext.text))
+        if (createUserPassText.text.Length > 0 && createUserPassText.text.Equals(createUserConfirmPasstext.text))
         {
             return true;
         }

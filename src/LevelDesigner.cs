@@ -73,7 +73,7 @@ public class LevelDesigner : MonoBehaviour
         DecleraAreaHeight();
 
         // Başlangıçtaki y koordinatı
-        startingY = screenBorders.topWall.transform.position.y  - screenBorders.topWall.GetComponent<BoxCollider2D>().size.y * screenBorders.topWall.transform.localScale.y / 2 - brickWidth / 2;
+        startingY = screenBorders.topWall.transform.position.y  - screenBorders.topWall.GetComponent<BoxCollider2D>().size.y * screenBorders.topWall.transform.localScale.y / 2 - brickHeight / 2;
 
         // Satırdaki gerekli oluşturma parametreleri
         DeclareCurrentRowWidthParameters(brickHeight / 2.0f);
@@ -211,7 +211,7 @@ public class LevelDesigner : MonoBehaviour
                     // used. SetPosition then shifts monsters half a cell right and down onto the
                     // centre of the 2x2 block.
                     hitCollider = Physics2D.OverlapPoint(mousePosition);
-                    if (hitCollider.tag.Equals("HelperSquare"))
+                    if (hitCollider && hitCollider.tag.Equals("HelperSquare"))
                     {
                         InstantateNewObstacle(hitCollider.gameObject);
                     }
@@ -239,7 +239,7 @@ public class LevelDesigner : MonoBehaviour
                         }
                     }
                     hitCollider = Physics2D.OverlapPoint(mousePosition);
-                    if (hitCollider.tag.Equals("HelperSquare"))
+                    if (hitCollider && hitCollider.tag.Equals("HelperSquare"))
                     {
                         InstantateNewObstacle(hitCollider.gameObject);
                     }

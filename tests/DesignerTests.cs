@@ -8,8 +8,8 @@ using Xunit;
 // The level designer and the screen recorder (issue 12), in the start's LevelDesigner scene.
 public class DesignerTests
 {
-    // The grid's cell (column, row), counted from the top-left one at (-2.1, 3.75); cells are 0.6 x 0.3.
-    static Vector2 Cell(int col, int row) => new Vector2(-2.1f + 0.6f * col, 3.75f - 0.3f * row);
+    // The grid's cell (column, row), counted from the top-left one at (-2.1, 3.9); cells are 0.6 x 0.3.
+    static Vector2 Cell(int col, int row) => new Vector2(-2.1f + 0.6f * col, 3.9f - 0.3f * row);
 
     static string Mouse(int col, int row, int button)
     {
@@ -84,6 +84,18 @@ public class DesignerTests
         Bounds b = Painted.Single().GetComponent<BoxCollider2D>().bounds;
         Near(Cell(3, 2) + new Vector2(-0.3f, 0.15f), new Vector2(b.min.x, b.max.y));
         Near(Cell(3 + cols - 1, 2 + rows - 1) + new Vector2(0.3f, -0.15f), new Vector2(b.max.x, b.min.y));
+        World.NoErrors();
+    }
+
+    // Held low on the screen, the monster's and the cannon's probe finds the bottom wall but the cursor finds nothing.
+    [Theory]
+    [InlineData("SingleMonster")]
+    [InlineData("Cannon")]
+    public void MonstersAndCannonsPaintNothingWhereTheCursorFindsNoCell(string button)
+    {
+        World.New();
+        World.Run("scene LevelDesigner", "frames 1", "call LevelDesigner.BlockButtons " + button, "mouse 200 50 0", "frames 1", "release");
+        Assert.Empty(Painted);
         World.NoErrors();
     }
 
