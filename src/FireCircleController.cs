@@ -36,7 +36,7 @@ public class FireCircleController : MonoBehaviour
                 randomSpinVal = UnityEngine.Random.Range(-14400f, 14400f);
                 randomDuration = UnityEngine.Random.Range(1f, 3f);
                 //Rotating cannon with random challenging values
-                transform.DORotate(new Vector3(0, 0, randomSpinVal), randomDuration, RotateMode.Fast);
+                transform.DORotate(new Vector3(0, 0, randomSpinVal), randomDuration, RotateMode.FastBeyond360);
                 isCastingFireBall = true;
                 //Casting firebals while rotating
                 StartCoroutine(CastFireBall());

@@ -35,11 +35,14 @@ public class LaserBeam : MonoBehaviour {
 	private float laserStartingRotation;
 	private float parentScale;
 
+	// The starting angle is read here, as OnEnable's first sweep runs before Start.
+	void Awake() {
+		laserStartingRotation = transform.localEulerAngles.z;
+	}
 	// Start is called before the first frame update
 	void Start() {
 		parentScale = transform.localScale.x;
 		laserStartingScale = laser.transform.localScale;
-		laserStartingRotation = transform.localEulerAngles.z;
 		laserTextureWidth = sR.sprite.bounds.size.x;
 		// Stretches the laser child so its world length equals laserDistance: with a sprite 0.5
 		// wide and a parent scale of 2, a distance of 2.5 gives an x scale of 2.5.
@@ -47,10 +50,12 @@ public class LaserBeam : MonoBehaviour {
 	}
 	/// <summary>
 	/// Coroutines start on each enable, and disabling the object stops them, so on and off cycles
-	/// restart from the beginning of their timing.
+	/// restart from the beginning of their timing, with the laser on.
 	/// </summary>
 	private void OnEnable() {
 		if (isLaserSwitching) {
+			laser.SetActive(true);
+			laserOn = true;
 			StartCoroutine(LaserSwitch());
 		}
 		if (isLaserRotating) {

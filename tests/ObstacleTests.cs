@@ -210,14 +210,20 @@ public class ObstacleTests
         World.NoErrors();
     }
 
-    [Fact]
-    public void ALaserBeamReachesItsDistanceSwingsAndSwitchesOffAfter6Seconds()
+    // The laser swings about the angle it was laid at.
+    [Theory]
+    [InlineData(0f)]
+    [InlineData(30f)]
+    public void ALaserBeamReachesItsDistanceSwingsAndSwitchesOffAfter6Seconds(float angle)
     {
-        Play(true, "LaserBeam -1 1");
+        World.New();
+        World.Run("place LaserBeam -1 1", "scene MainMenu", "level 12");
+        Start.Scenes.Placeables["LaserBeam"]().transform.eulerAngles = new Vector3(0, 0, angle);
+        World.Run("scene Act1", "frames 70", "touch 360 1000", "release", "call BallController.StopBall");
         GameObject laser = World.Find("Laser");
         Assert.Equal(2.5f, laser.transform.localScale.x, 3);
         World.Run("frames 168");
-        Assert.Equal(90f, World.Find("LaserBeam1").transform.eulerAngles.z, 0);
+        Assert.Equal(angle + 90f, World.Find("LaserBeam1").transform.eulerAngles.z, 0);
         World.Run("frames 180");
         Assert.False(laser.activeSelf);
         World.Run("frames 120");
@@ -242,7 +248,13 @@ public class ObstacleTests
     public void AFireCircleSpinsEvery5SecondsAndCastsFireballs()
     {
         Play(true, "FireCircle 0 1");
-        World.Run("frames 300");
+        UnityEngine.Random.InitState(1);
+        Until(() => Active("FireCircleBall(Clone)").Length > 0, 300);
+        // A spin of up to 40 full turns in 1 to 3 s, not the short way of at most half a turn (at most 6 degrees a frame).
+        Transform cannon = World.Find("FireCircle1").transform;
+        float most = 0;
+        for (int i = 0; i < 30; i++) { float z = cannon.eulerAngles.z; World.Run("frames 1"); most = Math.Max(most, Math.Abs((cannon.eulerAngles.z - z + 540) % 360 - 180)); }
+        Assert.True(most > 10, "turned at most " + most);
         GameObject[] fireballs = Active("FireCircleBall(Clone)");
         Assert.NotEmpty(fireballs);
         Assert.All(fireballs, f => Assert.Equal(2f, f.GetComponent<Rigidbody2D>().velocity.magnitude, 3));

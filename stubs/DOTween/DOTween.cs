@@ -20,7 +20,8 @@ namespace DG.Tweening
 
     public enum RotateMode
     {
-        Fast
+        Fast,
+        FastBeyond360
     }
 
     public enum SpiralMode
@@ -250,11 +251,11 @@ namespace DG.Tweening
             return Axis(target, duration, () => target.localScale, v => target.localScale = v, 1, endValue);
         }
 
-        // Fast: each axis turns the short way round to the end angle.
+        // Fast: each axis turns the short way round to the end angle; FastBeyond360: the whole way to it, full turns included.
         public static Tween DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
             Vector3 start = target.eulerAngles;
-            Vector3 delta = new Vector3(ShortAngle(endValue.x - start.x), ShortAngle(endValue.y - start.y), ShortAngle(endValue.z - start.z));
+            Vector3 delta = mode == RotateMode.FastBeyond360 ? endValue - start : new Vector3(ShortAngle(endValue.x - start.x), ShortAngle(endValue.y - start.y), ShortAngle(endValue.z - start.z));
             return new Tween(target, duration, t => target.eulerAngles = start + delta * t);
         }
 
