@@ -213,6 +213,7 @@ public class GameManager : MonoBehaviour {
         screenTopPoint = screenHeight / 2f;
         screenLeftPoint = screenWidth / -2f;
         screenRightPoint = screenWidth / 2f;
+        screenBorders.LocateObjects ();
     }
 
     public void ResetGameParameters () {

@@ -37,10 +37,11 @@ public class ScreenBorders : MonoBehaviour {
 
 
 	/// <summary>
-	/// Moves walls and player to the screen edges from GameManager; CalculateUsableAreas reads wall
-	/// positions, so it must run after this to see the moved walls.
+	/// Moves walls and player to the screen edges from GameManager, which calls it once it has them
+	/// (a level's Awake, before this Start); CalculateUsableAreas reads wall positions, so it must run
+	/// after this to see the moved walls.
 	/// </summary>
-	void LocateObjects()
+	public void LocateObjects()
 	{
 		leftWall.transform.position = new Vector3(GameManager.Instance.screenLeftPoint, leftWall.transform.position.y, 0);
 

@@ -35,6 +35,22 @@ public class LevelPlayTests
         Random.InitState(seed);
     }
 
+    // The scene is laid out for 720 x 1280; on a wider screen the walls and the stick's reach go to its edges.
+    [Fact]
+    public void OnAWiderScreenTheWallsMoveToItsEdges()
+    {
+        World.New();
+        Screen.width = 900;
+        try
+        {
+            Open(12);
+            World.Run("frames 2");
+            Assert.Equal(Game.screenRightPoint, World.Find("RightWall").transform.position.x, 3);
+            Assert.Equal(Game.screenRightPoint - 0.25f, Game.screenBorders.usableXRight, 3);
+        }
+        finally { Screen.width = 720; }
+    }
+
     [Fact]
     public void ALevelReadsItsParametersAndOpensTheStartPanelAfterTheStartingAnimation()
     {

@@ -73,10 +73,11 @@ namespace Start
             }
         }
 
-        // The four walls at the screen's edges, two levels below ScreenBorders; the bottom one loses the ball.
+        // The four walls at the edges of a 720 x 1280 screen, as the scene is laid out (ScreenBorders moves them to
+        // the screen's edges), two levels below ScreenBorders; the bottom one loses the ball.
         static ScreenBorders Borders()
         {
-            float halfWidth = 5f * Screen.width / Screen.height;
+            float halfWidth = 5f * 720 / 1280;
             GameObject root = Obj("ScreenBorders");
             GameObject walls = Obj("Walls", root);
             return Add<ScreenBorders>(root, s =>
