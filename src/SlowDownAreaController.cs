@@ -28,7 +28,7 @@ public class SlowDownAreaController : MonoBehaviour
                     {
                         collision.gameObject.GetComponent<BallController>().BallInSlowDownArea();
                     }
-                    else if(!collision.tag.Equals("Bonus"))
+                    else if(!collision.tag.Equals("Bonus") && !collision.tag.Equals("InteractiveBrick"))
                     {
                         Instantiate(slowDownExplosion, collision.transform.position, Quaternion.identity);
                         Destroy(collision.gameObject);

@@ -352,7 +352,7 @@ public class ObstacleTests
     [Fact]
     public void ASlowDownAreaSlowsAFallingBallAndBreaksFallingRocks()
     {
-        Play(false, "SlowDownArea 0 -1", "Meteor 0 -1");
+        Play(false, "SlowDownArea 0 -1", "Meteor 0 -1", "SINGLE 2 -1");
         World.Run("hit Ball TopWall");
         Vector2 falling = Ball.velocity;
         World.Run("hit Ball SlowDownArea1");
@@ -361,6 +361,12 @@ public class ObstacleTests
         World.Run("hit Meteor2 SlowDownArea1");
         Assert.Empty(Active("Meteor2"));
         Assert.Single(Active("SlowDownExplosion(Clone)"));
+        // A brick that the ball moves about (tag InteractiveBrick) passes through untouched.
+        GameObject brick = World.Find("SINGLE3");
+        brick.tag = "InteractiveBrick";
+        brick.AddComponent<Rigidbody2D>();
+        World.Run("hit SINGLE3 SlowDownArea1");
+        Assert.Single(Active("SINGLE3"));
         World.NoErrors();
     }
 
