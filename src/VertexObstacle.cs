@@ -41,7 +41,7 @@ public class VertexObstacle : MonoBehaviour
             {
                 vortex.angle = Mathf.Lerp(minVortex, maxVortex, currentAnimTime);
             }
-            else if (!isVortexGoingUp && vortex.angle > minVortex)
+            else if (!isVortexGoingUp && vortex.angle > -maxVortex)
             {
                 vortex.angle = Mathf.Lerp(minVortex, -maxVortex, currentAnimTime);
             }

@@ -370,6 +370,18 @@ public class ObstacleTests
         World.NoErrors();
     }
 
+    // A vortex set to turn downward turns the other way while the ball flies.
+    [Fact]
+    public void ADownwardVortexTwistsTheOtherWay()
+    {
+        World.New();
+        World.Run("place Vortex 1 2", "scene MainMenu", "level 12", "scene Act1");
+        World.Get<VertexObstacle>("Vortex1").isVortexGoingUp = false;
+        World.Run("frames 70", "touch 360 1000", "release", "frames 60");
+        Assert.True(Camera.main.GetComponent<Vortex>().angle < 0);
+        World.NoErrors();
+    }
+
     // Each puts its effect on the camera, centred on itself (1, 2), turning while the ball flies, until the level ends.
     [Theory]
     [InlineData("Vortex")]
