@@ -418,8 +418,7 @@ public class BonusManager : MonoBehaviour
 
             randomBrickToBeReplaced = Random.Range(0, GameManager.Instance.obstacleManager.bricks.Count);
 
-            if (GameManager.Instance.obstacleManager.bricks[randomBrickToBeReplaced].GetComponent<BrickManager>())
-                selectedBrick = GameManager.Instance.obstacleManager.bricks[randomBrickToBeReplaced].GetComponent<BrickManager>();
+            selectedBrick = GameManager.Instance.obstacleManager.bricks[randomBrickToBeReplaced].GetComponent<BrickManager>();
 
             if (GameManager.Instance.obstacleManager.bricks[randomBrickToBeReplaced] != null)
             {

@@ -132,6 +132,25 @@ public class PowerUpTests
         [BonusTypes.WALL] = () => Mathf.Abs(Bonus.wall.transform.position.y - (-3.6f)) < 0.01f,
     };
 
+    // The random bomb skips a shift chain's brick, then takes the shifting brick (no BrickManager) picked next.
+    [Fact]
+    public void TheRandomBombReplacesAShiftingBrickPickedAfterAChainBrick()
+    {
+        World.New();
+        Launch(12, "ShiftBricks 0 2", "ShiftSpawner 0 1");
+        Assert.Equal(new[] { "ChainBrick1", "ChainBrick2", "ChainBrick3", "ShiftingBrick" }, Bricks.Select(b => b.name));
+        int seed = Enumerable.Range(0, 1000).First(s =>
+        {
+            UnityEngine.Random.InitState(s);
+            return UnityEngine.Random.Range(0, 4) < 3 && UnityEngine.Random.Range(0, 4) == 3;
+        });
+        UnityEngine.Random.InitState(seed);
+        Bonus.StartCoroutine(Bonus.RandomBombActivated(3));
+        World.Run("frames 30");
+        Assert.Equal("Bomb", Bricks[3].tag);
+        World.NoErrors();
+    }
+
     // seconds: how long the effect lasts; 0: until a ball hits the wall; -1: for the rest of the turn. The
     // stick's scale stays within 0.3-3 when caught again and again.
     [Theory]
