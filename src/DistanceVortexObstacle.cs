@@ -18,7 +18,8 @@ public class DistanceVortexObstacle : MonoBehaviour {
 
     private float screenWidth, screenHeight, ballDistance, maxBallDistance;
 
-    void Start () {
+    // Called on each enable, since OnDisable takes the vortex off the camera.
+    void OnEnable () {
         screenHeight = 2.0f * Camera.main.orthographicSize;
         screenWidth = screenHeight * Camera.main.aspect;
 
@@ -77,7 +78,7 @@ public class DistanceVortexObstacle : MonoBehaviour {
         {
             yield return new WaitForSeconds(0.2f);
         }
-        // Measured once, when the ball first exists; a ball that starts right on the obstacle
+        // Measured on each enable, once the ball exists; a ball that starts right on the obstacle
         // gives 0, so no twist ever shows.
         maxBallDistance = Vector2.Distance(GameManager.Instance.ballController.transform.position, gameObject.transform.position);
     }

@@ -11,8 +11,8 @@ public class TwirlObstalce : MonoBehaviour
     float currentAnimTime, screenWidth, screenHeight;
     public Twirl twirl;
     public Shader twirlShader;
-    // Start is called before the first frame update
-    void Start()
+    // Called on each enable, since OnDisable takes the twirl off the camera
+    void OnEnable()
     {
         screenHeight = 2.0f * Camera.main.orthographicSize;
         screenWidth = screenHeight * Camera.main.aspect;

@@ -10,8 +10,8 @@ public class VertexObstacle : MonoBehaviour
     public Vortex vortex;
     public float minVortex;
     public Shader vortexShader;
-    // Start is called before the first frame update
-    void Start()
+    // Called on each enable, since OnDisable takes the vortex off the camera
+    void OnEnable()
     {
         screenHeight = 2.0f * Camera.main.orthographicSize;
         screenWidth = screenHeight * Camera.main.aspect;

@@ -397,6 +397,11 @@ public class ObstacleTests
         (Vector2 center, float angle, bool on) = vortex != null ? (vortex.center, vortex.angle, vortex.enabled) : (twirl.center, twirl.angle, twirl.enabled);
         Near(new Vector2((1 + Game.screenWidth / 2) / Game.screenWidth, 0.7f), center);
         Assert.True(angle > 0 && on);
+        // Switched off and on again, it puts its effect back on the camera.
+        World.Find(effect + "1").SetActive(false);
+        World.Find(effect + "1").SetActive(true);
+        World.Run("frames 2");
+        Assert.True(camera.GetComponent<Vortex>() != null || camera.GetComponent<Twirl>() != null);
         World.Run("hit SINGLE2 Ball", "frames 2");
         Assert.Empty(Active(effect + "1"));
         Assert.Null(camera.GetComponent<Vortex>());
