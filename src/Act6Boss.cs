@@ -72,9 +72,9 @@ public class Act6Boss : MonoBehaviour {
 				}
 				sonicBeamLR.SetPosition (0, transform.position);
 				sonicBeamLR.SetPosition (1, ballRB.gameObject.transform.position);
-				// Applies a force of 15 each frame along the line from the boss toward the ball,
-				// so its size depends on frame rate.
-				ballRB.AddForce ((ballRB.gameObject.transform.position - transform.position).normalized*15f);
+				// Applies a force of 15 along the line from the boss toward the ball, scaled by the
+				// frame's share of a physics step so its size does not depend on frame rate.
+				ballRB.AddForce ((ballRB.gameObject.transform.position - transform.position).normalized*15f*Time.deltaTime/Time.fixedDeltaTime);
 			}
 
 			spellTimer += Time.deltaTime;

@@ -5,7 +5,7 @@ using DG.Tweening;
 
 /// <summary>
 /// Drives the shared gravity direction on the player controller: while active, every ball gets a
-/// constant force each frame, and a ball touch arms it for five seconds.
+/// constant force each physics step, and a ball touch arms it for five seconds.
 /// </summary>
 public class GravitySwitch : MonoBehaviour
 {
@@ -55,9 +55,8 @@ public class GravitySwitch : MonoBehaviour
 		}
 	}
 
-	// Update is called once per frame
-	void Update() {
-		// Force is added per frame in Update, so its total per second depends on the frame rate.
+	// Called once per physics step, so the push per second is the same at any frame rate.
+	void FixedUpdate() {
 		if (GameManager.Instance.gameState==GameState.PLAYING && isGravityActive) {
 			ExecuteGravity();
 		}

@@ -38,9 +38,9 @@ public class LaserBeamBrick : MonoBehaviour
                    ballRB = GameManager.Instance.ballController.ballRigidbody;
                 sonicBeamLR.SetPosition(0, transform.position);
                 sonicBeamLR.SetPosition(1, ballRB.gameObject.transform.position);
-                // Pushes the ball with a force of 7 every frame; this does not use the public
-                // threshold fields.
-                ballRB.AddForce((ballRB.gameObject.transform.position - transform.position).normalized * 7f);
+                // Pushes the ball with a force of 7, scaled by the frame's share of a physics step so
+                // it does not depend on frame rate; this does not use the public threshold fields.
+                ballRB.AddForce((ballRB.gameObject.transform.position - transform.position).normalized * 7f * Time.deltaTime / Time.fixedDeltaTime);
             }
         }
         else

@@ -120,9 +120,10 @@ public class ObstacleTests
         Play(true, "LASERBEAMBRICK 0 3");
         GameObject beam = World.Find("LASERBEAMBRICK1").GetComponentInChildren<LineRenderer>(true).gameObject;
         Until(() => beam.activeSelf);
+        // Half a second of a push of 7, whatever the frame rate.
         World.Run("frames 30");
         Assert.Equal(0, Ball.velocity.x, 3);
-        Assert.True(Ball.velocity.y < -3);
+        Assert.Equal(-3.5f, Ball.velocity.y, 2);
         Near(Ball.position, beam.GetComponent<LineRenderer>().GetPosition(1));
         World.Run("frames 70");
         Assert.False(beam.activeSelf);
@@ -514,7 +515,8 @@ public class ObstacleTests
         Assert.False(World.Get<SpriteRenderer>("GravityImage").enabled);
         World.Run("frames 59");
         Vector2 pull = gravity == GravityType.LEFT ? Vector2.left : gravity == GravityType.RIGHT ? Vector2.right : gravity == GravityType.UP ? Vector2.up : new Vector2(0, -1);
-        Near(pull * 9.8f * 0.02f * 60, Ball.velocity);
+        // A second of the 9.8 push: 50 physics steps of 0.02 s, whatever the 60 frames.
+        Near(pull * 9.8f, Ball.velocity);
         World.Run("frames 241");
         Assert.Equal(GravityType.NONE, Player.currentGravity);
         Assert.True(World.Get<BoxCollider2D>("GravitySwitch1").enabled);
