@@ -4,7 +4,7 @@ using System.Collections;
 using DG.Tweening;
 /// <summary>
 /// A boss that patrols left and right, casts spells toward the player's row, regains life over time
-/// and pulls the ball with a beam.
+/// and pushes the ball away with a beam.
 /// </summary>
 public class Act6Boss : MonoBehaviour {
 	public Image bossLifeBar;

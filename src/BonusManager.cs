@@ -246,6 +246,8 @@ public class BonusManager : MonoBehaviour
         if (slowDownCoroutine != null)
         {
             StopCoroutine(slowDownCoroutine);
+            // A fade cut short here would leave its lowered rate to be read as the starting one.
+            slowDownEmissionModule.rateOverTime = startingEmissionRate;
         }
         slowDownCoroutine = SlowDownBonusActivated();
         StartCoroutine(slowDownCoroutine);
@@ -257,7 +259,7 @@ public class BonusManager : MonoBehaviour
         GameConstants.Instance.CurrentLife++;
        
             // Stops an earlier life animation that is still running; the object it was moving is
-            // then not destroyed by that coroutine.
+            // still destroyed on its own timer.
             if (increaseLifeCoroutine != null)
             {
                 StopCoroutine(increaseLifeCoroutine);
@@ -551,9 +553,9 @@ public class BonusManager : MonoBehaviour
        
         currentLifeBonus.transform.DOMove(new Vector3(GameManager.Instance.screenWidth / -2, GameManager.Instance.screenHeight / 2, currentLifeBonus.transform.position.z), 1f);
         currentLifeBonus.transform.DOScale(0, 1);
-       
+        // Timed here, so a newer life that stops this coroutine does not leave the object behind.
+        Destroy(currentLifeBonus, 1);
         yield return new WaitForSeconds(1);
-        Destroy(currentLifeBonus);
     }
     public System.Collections.IEnumerator FireBallBonusActivated()
     {

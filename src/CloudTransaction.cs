@@ -39,7 +39,7 @@ public class CloudTransaction : MonoBehaviour
         // aspect. A size of 8 gives screenRight = 6.
         screenTop = Camera.main.orthographicSize;
         screenRight = screenTop * screenMaxRatio;
-        cloudWidth = (leftTopCloud.GetComponent<SpriteRenderer>().bounds.size.x * leftTopCloud.transform.localScale.x);
+        cloudWidth = leftTopCloud.GetComponent<SpriteRenderer>().bounds.size.x;
         // Clouds start hidden.
         SetCloudPos(false);
     }

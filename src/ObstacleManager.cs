@@ -310,8 +310,8 @@ using UnityEngine;
 			{
 				interactiveBricks.Add (interactiveBrick);
 			}
-			//Random objenin oluşturulması için tutulan değişken bricksCount 0.5 olarak belirlenmiş.
-			gemCreationTime = (int)(bricksCount * 0.5f) + 1;
+			//Random objenin oluşturulması için tutulan değişken bricks.Count 0.5 olarak belirlenmiş.
+			gemCreationTime = (int)(bricks.Count * 0.5f) + 1;
 
 		}
 

@@ -145,7 +145,7 @@ public class OpponentManager : MonoBehaviour {
             SoundManager.Instance.PlaySound(InGameSoundTypes.OPPONENTHIT);
             OpponentGetHit(false);
         }
-        else if (collision.gameObject.layer != 1024)
+        else if (collision.gameObject.layer != 10)
         {
             MoveOpponent();
         }

@@ -169,11 +169,11 @@ public class PlayerController : MonoBehaviour {
                           
                         // Tilt follows the per-frame horizontal finger movement. A move of 0.2
                         // units in one frame gives a z angle of -3 degrees.
-                        transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.z, mouseDifference * -15f);
+                        transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, mouseDifference * -15f);
                     }
                     else
                     {
-                        transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.z, 0f);
+                        transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, 0f);
                     }
                 }
                 else if (GameManager.Instance.gameState == GameState.IDLE)
@@ -195,7 +195,7 @@ public class PlayerController : MonoBehaviour {
                 }
                 if(GameManager.Instance.gameState == GameState.PLAYING)
                 {
-                    transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.z, 0f);
+                    transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, 0f);
                 }
                 
         		
@@ -213,7 +213,7 @@ public class PlayerController : MonoBehaviour {
 		// Keep the stick's current height as its respawn height, resetting only x and z to the
 		// starting values.
 		playerStartingPos = new Vector3(playerStartingPos.x, transform.position.y, playerStartingPos.z);
-		transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.z, 0f);
+		transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, 0f);
 		GameManager.Instance.isCountingTime = false;
         GameManager.Instance.ballController.StopBall();
         Instantiate(ballFellDownEffect, GameManager.Instance.ballController.gameObject.transform.position - new Vector3(0f, 0f, 1f), Quaternion.identity);
@@ -281,7 +281,7 @@ public class PlayerController : MonoBehaviour {
 			GameManager.Instance.isCountingTime = false;
         	// Time scale is forced back to 1, so the waits below last their stated seconds.
         	Time.timeScale = 1f;
-            transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.z, 0f);
+            transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, 0f);
             SetEndGameAnimPositions();
             if (GameManager.Instance.isEndlessLevel == false)
             {
@@ -480,7 +480,7 @@ public class PlayerController : MonoBehaviour {
         stickSpeed = 300f;
         // The stick tweens back to its start over 0.5 seconds rather than jumping.
         transform.DOLocalMove(playerStartingPos, .5f);
-        transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.z, 0f);
+        transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, 0f);
         // StartCoroutine cannot run on an inactive object, so the ball reset is skipped when this
         // object is off.
         if (gameObject.activeSelf)
