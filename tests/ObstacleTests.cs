@@ -124,9 +124,10 @@ public class ObstacleTests
         Play(true, "LASERBEAMBRICK 0 3");
         GameObject beam = World.Find("LASERBEAMBRICK1").GetComponentInChildren<LineRenderer>(true).gameObject;
         Until(() => beam.activeSelf);
+        // Half a second of a push of 7, whatever the frame rate.
         World.Run("frames 30");
         Assert.Equal(0, Ball.velocity.x, 3);
-        Assert.True(Ball.velocity.y < -3);
+        Assert.Equal(-3.5f, Ball.velocity.y, 2);
         Near(Ball.position, beam.GetComponent<LineRenderer>().GetPosition(1));
         World.Run("frames 70");
         Assert.False(beam.activeSelf);
@@ -219,14 +220,20 @@ public class ObstacleTests
         World.NoErrors();
     }
 
-    [Fact]
-    public void ALaserBeamReachesItsDistanceSwingsAndSwitchesOffAfter6Seconds()
+    // The laser swings about the angle it was laid at.
+    [Theory]
+    [InlineData(0f)]
+    [InlineData(30f)]
+    public void ALaserBeamReachesItsDistanceSwingsAndSwitchesOffAfter6Seconds(float angle)
     {
-        Play(true, "LaserBeam -1 1");
+        World.New();
+        World.Run("place LaserBeam -1 1", "scene MainMenu", "level 12");
+        Start.Scenes.Placeables["LaserBeam"]().transform.eulerAngles = new Vector3(0, 0, angle);
+        World.Run("scene Act1", "frames 70", "touch 360 1000", "release", "call BallController.StopBall");
         GameObject laser = World.Find("Laser");
         Assert.Equal(2.5f, laser.transform.localScale.x, 3);
         World.Run("frames 168");
-        Assert.Equal(90f, World.Find("LaserBeam1").transform.eulerAngles.z, 0);
+        Assert.Equal(angle + 90f, World.Find("LaserBeam1").transform.eulerAngles.z, 0);
         World.Run("frames 180");
         Assert.False(laser.activeSelf);
         World.Run("frames 120");
@@ -251,7 +258,13 @@ public class ObstacleTests
     public void AFireCircleSpinsEvery5SecondsAndCastsFireballs()
     {
         Play(true, "FireCircle 0 1");
-        World.Run("frames 300");
+        UnityEngine.Random.InitState(1);
+        Until(() => Active("FireCircleBall(Clone)").Length > 0, 300);
+        // A spin of up to 40 full turns in 1 to 3 s, not the short way of at most half a turn (at most 6 degrees a frame).
+        Transform cannon = World.Find("FireCircle1").transform;
+        float most = 0;
+        for (int i = 0; i < 30; i++) { float z = cannon.eulerAngles.z; World.Run("frames 1"); most = Math.Max(most, Math.Abs((cannon.eulerAngles.z - z + 540) % 360 - 180)); }
+        Assert.True(most > 10, "turned at most " + most);
         GameObject[] fireballs = Active("FireCircleBall(Clone)");
         Assert.NotEmpty(fireballs);
         Assert.All(fireballs, f => Assert.Equal(2f, f.GetComponent<Rigidbody2D>().velocity.magnitude, 3));
@@ -349,7 +362,7 @@ public class ObstacleTests
     [Fact]
     public void ASlowDownAreaSlowsAFallingBallAndBreaksFallingRocks()
     {
-        Play(false, "SlowDownArea 0 -1", "Meteor 0 -1");
+        Play(false, "SlowDownArea 0 -1", "Meteor 0 -1", "SINGLE 2 -1");
         World.Run("hit Ball TopWall");
         Vector2 falling = Ball.velocity;
         World.Run("hit Ball SlowDownArea1");
@@ -358,6 +371,24 @@ public class ObstacleTests
         World.Run("hit Meteor2 SlowDownArea1");
         Assert.Empty(Active("Meteor2"));
         Assert.Single(Active("SlowDownExplosion(Clone)"));
+        // A brick that the ball moves about (tag InteractiveBrick) passes through untouched.
+        GameObject brick = World.Find("SINGLE3");
+        brick.tag = "InteractiveBrick";
+        brick.AddComponent<Rigidbody2D>();
+        World.Run("hit SINGLE3 SlowDownArea1");
+        Assert.Single(Active("SINGLE3"));
+        World.NoErrors();
+    }
+
+    // A vortex set to turn downward turns the other way while the ball flies.
+    [Fact]
+    public void ADownwardVortexTwistsTheOtherWay()
+    {
+        World.New();
+        World.Run("place Vortex 1 2", "scene MainMenu", "level 12", "scene Act1");
+        World.Get<VertexObstacle>("Vortex1").isVortexGoingUp = false;
+        World.Run("frames 70", "touch 360 1000", "release", "frames 60");
+        Assert.True(Camera.main.GetComponent<Vortex>().angle < 0);
         World.NoErrors();
     }
 
@@ -376,6 +407,11 @@ public class ObstacleTests
         (Vector2 center, float angle, bool on) = vortex != null ? (vortex.center, vortex.angle, vortex.enabled) : (twirl.center, twirl.angle, twirl.enabled);
         Near(new Vector2((1 + Game.screenWidth / 2) / Game.screenWidth, 0.7f), center);
         Assert.True(angle > 0 && on);
+        // Switched off and on again, it puts its effect back on the camera.
+        World.Find(effect + "1").SetActive(false);
+        World.Find(effect + "1").SetActive(true);
+        World.Run("frames 2");
+        Assert.True(camera.GetComponent<Vortex>() != null || camera.GetComponent<Twirl>() != null);
         World.Run("hit SINGLE2 Ball", "frames 2");
         Assert.Empty(Active(effect + "1"));
         Assert.Null(camera.GetComponent<Vortex>());
@@ -488,7 +524,8 @@ public class ObstacleTests
         Assert.False(World.Get<SpriteRenderer>("GravityImage").enabled);
         World.Run("frames 59");
         Vector2 pull = gravity == GravityType.LEFT ? Vector2.left : gravity == GravityType.RIGHT ? Vector2.right : gravity == GravityType.UP ? Vector2.up : new Vector2(0, -1);
-        Near(pull * 9.8f * 0.02f * 60, Ball.velocity);
+        // A second of the 9.8 push: 50 physics steps of 0.02 s, whatever the 60 frames.
+        Near(pull * 9.8f, Ball.velocity);
         World.Run("frames 241");
         Assert.Equal(GravityType.NONE, Player.currentGravity);
         Assert.True(World.Get<BoxCollider2D>("GravitySwitch1").enabled);
