@@ -22,6 +22,10 @@ public class ObstacleTests
         if (stopBall) World.Run("call BallController.StopBall");
     }
 
+    // A placeable built as another one and then changed; the change stays on that one's template for this start.
+    static void Variant(string name, string of, Action<GameObject> change) =>
+        Start.Scenes.Placeables[name] = () => { GameObject p = Start.Scenes.Placeables[of](); change(p); return p; };
+
     // Frames until the condition holds.
     static void Until(Func<bool> done, int frames = 700)
     {
@@ -79,8 +83,8 @@ public class ObstacleTests
     [Fact]
     public void SpaceBricksBlinkWithTheirColliderOrShrinkAndGrow()
     {
-        Start.Scenes.Placeables["PicturedSpaceBrick"] = () => { GameObject p = Start.Scenes.Placeables["SPACEBRICK"](); new GameObject("Picture").AddComponent<SpriteRenderer>().transform.SetParent(p.transform); return p; };
-        Start.Scenes.Placeables["BareScalingBrick"] = () => { GameObject p = Start.Scenes.Placeables["SPACESCALINGBRICK"](); UnityEngine.Object.DestroyImmediate(p.transform.GetChild(0).gameObject); return p; };
+        Variant("PicturedSpaceBrick", "SPACEBRICK", p => new GameObject("Picture").AddComponent<SpriteRenderer>().transform.SetParent(p.transform));
+        Variant("BareScalingBrick", "SPACESCALINGBRICK", p => UnityEngine.Object.DestroyImmediate(p.transform.GetChild(0).gameObject));
         Play(false, "PicturedSpaceBrick 0 3", "BareScalingBrick 0.6 3");
         World.Run("frames 138");
         Assert.True(World.Find("BareScalingBrick2").transform.localScale.x < 0.55f);
@@ -191,7 +195,7 @@ public class ObstacleTests
     [InlineData(0.5f)]
     public void AShiftingBrickLeavesASolidBlockAndComesBackLower(float scale)
     {
-        Start.Scenes.Placeables["ScaledShiftSpawner"] = () => { GameObject p = Start.Scenes.Placeables["ShiftSpawner"](); p.transform.localScale = new Vector3(scale, scale, 1); return p; };
+        Variant("ScaledShiftSpawner", "ShiftSpawner", p => p.transform.localScale = new Vector3(scale, scale, 1));
         Play(true, "ScaledShiftSpawner 0 3");
         float step = 0.6f * scale;
         World.Run("hit ShiftingBrick Ball");
@@ -226,14 +230,12 @@ public class ObstacleTests
     [InlineData(30f)]
     public void ALaserBeamReachesItsDistanceSwingsAndSwitchesOffAfter6Seconds(float angle)
     {
-        World.New();
-        World.Run("place LaserBeam -1 1", "scene MainMenu", "level 12");
-        Start.Scenes.Placeables["LaserBeam"]().transform.eulerAngles = new Vector3(0, 0, angle);
-        World.Run("scene Act1", "frames 70", "touch 360 1000", "release", "call BallController.StopBall");
+        Variant("TurnedLaserBeam", "LaserBeam", p => p.transform.eulerAngles = new Vector3(0, 0, angle));
+        Play(true, "TurnedLaserBeam -1 1");
         GameObject laser = World.Find("Laser");
         Assert.Equal(2.5f, laser.transform.localScale.x, 3);
         World.Run("frames 168");
-        Assert.Equal(angle + 90f, World.Find("LaserBeam1").transform.eulerAngles.z, 0);
+        Assert.Equal(angle + 90f, World.Find("TurnedLaserBeam1").transform.eulerAngles.z, 0);
         World.Run("frames 180");
         Assert.False(laser.activeSelf);
         World.Run("frames 120");

@@ -126,9 +126,13 @@ namespace DG.Tweening
             Complete(null);
         }
 
+        // Like Complete, without the last step: a killed tween is not stepped again in a running Update.
         internal static void Kill(UnityEngine.Object target)
         {
-            tweens.RemoveAll(t => t.target == target);
+            foreach (Tween tween in tweens) {
+                if (tween.target == target) tween.done = true;
+            }
+            tweens.RemoveAll(t => t.done);
         }
     }
 
