@@ -63,18 +63,18 @@ public class BonusManager : MonoBehaviour
     /// <summary>
     /// Bonus index lists for GenerateNewBonus. This one leaves out 4 (LIFE) and 8 (SHIELD).
     /// </summary>
-    int[] validBonusesCase1 = new int[] { 0, 1, 2, 3, 5, 6, 7, 9, 10};
+    int[] bonusesWithoutLifeOrShield = new int[] { 0, 1, 2, 3, 5, 6, 7, 9, 10};
 
     /// <summary>
     /// Includes 4 (LIFE) but leaves out 8 (SHIELD); used only when the player can still gain a
     /// life.
     /// </summary>
-    int[] validBonusesCase2 = new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 9, 10};
+    int[] bonusesWithLife = new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 9, 10};
 
     /// <summary>
     /// Includes 8 (SHIELD) but leaves out 4 (LIFE); used past the early levels when lives are full.
     /// </summary>
-    int[] validBonusesCase3 = new int[] { 0, 1, 2, 3, 5, 6, 7, 8, 9, 10 };
+    int[] bonusesWithShield = new int[] { 0, 1, 2, 3, 5, 6, 7, 8, 9, 10 };
 
     // Start is called before the first frame update
     void Start()
@@ -303,12 +303,12 @@ public class BonusManager : MonoBehaviour
 
 
 
-        GameObject[] bonusBonuses = GameObject.FindGameObjectsWithTag("Bonus");
-        foreach (GameObject bonus in bonusBonuses)
+        GameObject[] fallingBonuses = GameObject.FindGameObjectsWithTag("Bonus");
+        foreach (GameObject bonus in fallingBonuses)
         {
             Destroy(bonus);
         }
-        transform.gameObject.transform.DOComplete();
+        transform.DOComplete();
         // The timers are stopped first, so none of them can finish later and change the state
         // being reset here.
         StopCoroutines();
@@ -404,7 +404,7 @@ public class BonusManager : MonoBehaviour
     /// Replaces up to bombCount random bricks with bombs, 0.2 s apart. The count is capped at the
     /// current brick count, and the loop stops if the list becomes empty.
     /// </summary>
-    public System.Collections.IEnumerator RandomBombActivated(int bombCount)
+    public IEnumerator RandomBombActivated(int bombCount)
     {
         BrickManager selectedBrick = null;
 
@@ -538,7 +538,7 @@ public class BonusManager : MonoBehaviour
         }
     }
 
-    public System.Collections.IEnumerator IncreaseLifeEffect(GameObject currentLifeBonus)
+    public IEnumerator IncreaseLifeEffect(GameObject currentLifeBonus)
     {
         if (currentLifeBonus != null)
         {
@@ -557,7 +557,7 @@ public class BonusManager : MonoBehaviour
         Destroy(currentLifeBonus, 1);
         yield return new WaitForSeconds(1);
     }
-    public System.Collections.IEnumerator FireBallBonusActivated()
+    public IEnumerator FireBallBonusActivated()
     {
         SoundManager.Instance.PlaySound(BonusAndMiscSoundTypes.FIREBALL);
         ActivateFireballBonusEffect();
@@ -569,7 +569,7 @@ public class BonusManager : MonoBehaviour
 
     }
 
-    public System.Collections.IEnumerator FireAmmoBonusActivated()
+    public IEnumerator FireAmmoBonusActivated()
     {
         // A restart replaces the spawn loop so only one loop fires shots at a time.
         if (ammoCretionCoroutine != null)
@@ -589,7 +589,7 @@ public class BonusManager : MonoBehaviour
         isFireAmmoBonusActive = false;
     }
 
-    public System.Collections.IEnumerator SlowDownBonusActivated()
+    public IEnumerator SlowDownBonusActivated()
     {
         GameManager.Instance.inGameUIManager.frozenTimeImage.SetActive(true);
         SoundManager.Instance.PlaySound(BonusAndMiscSoundTypes.SLOWDOWN);
@@ -620,7 +620,7 @@ public class BonusManager : MonoBehaviour
         isSlowDownBonusActive = false;
     }
 
-    public System.Collections.IEnumerator ActivateFireAmmos() {
+    public IEnumerator ActivateFireAmmos() {
 
         while (isFireAmmoBonusActive)
         {
@@ -631,7 +631,7 @@ public class BonusManager : MonoBehaviour
         }
     }
 
-    public System.Collections.IEnumerator HelperCannonsActivated()
+    public IEnumerator HelperCannonsActivated()
     {
         cannonBonus.SetActive(true);
         // Cannons run for a fixed 6 s, independent of bonusTime.
@@ -693,9 +693,9 @@ public class BonusManager : MonoBehaviour
 
     /// <summary>
     /// Picks randomBonusNumber from the level and life state. With full lives or on a free-to-play
-    /// level, LIFE is never rolled: levels up to 60 and 151-180 use case 1, other levels use case
-    /// 3. Otherwise levels up to 60 and 151-180 use case 2, and the remaining levels roll over the
-    /// whole bonuses array.
+    /// level, LIFE is never rolled: levels up to 60 and 151-180 use bonusesWithoutLifeOrShield, other
+    /// levels use bonusesWithShield. Otherwise levels up to 60 and 151-180 use bonusesWithLife, and
+    /// the remaining levels roll over the whole bonuses array.
     /// </summary>
     void GenerateNewBonus()
     {
@@ -705,18 +705,18 @@ public class BonusManager : MonoBehaviour
         {
             if (GameManager.Instance.currentLevel <= 60)
             {
-                randomBonusNumber = validBonusesCase1[UnityEngine.Random.Range(0, validBonusesCase1.Length)];
+                randomBonusNumber = bonusesWithoutLifeOrShield[UnityEngine.Random.Range(0, bonusesWithoutLifeOrShield.Length)];
             }
             else
             {
                 if (GameManager.Instance.currentLevel <= 180 && GameManager.Instance.currentLevel > 150)
                 {
                     Debug.Log("Getting Bonus From here");
-                    randomBonusNumber = validBonusesCase1[UnityEngine.Random.Range(0, validBonusesCase1.Length)];
+                    randomBonusNumber = bonusesWithoutLifeOrShield[UnityEngine.Random.Range(0, bonusesWithoutLifeOrShield.Length)];
                 }
                 else
                 {
-                    randomBonusNumber = validBonusesCase3[UnityEngine.Random.Range(0, validBonusesCase3.Length)];
+                    randomBonusNumber = bonusesWithShield[UnityEngine.Random.Range(0, bonusesWithShield.Length)];
                 }
 
             }
@@ -725,13 +725,13 @@ public class BonusManager : MonoBehaviour
         {
             if (GameManager.Instance.currentLevel <= 60)
             {
-                randomBonusNumber = validBonusesCase2[UnityEngine.Random.Range(0, validBonusesCase2.Length)];
+                randomBonusNumber = bonusesWithLife[UnityEngine.Random.Range(0, bonusesWithLife.Length)];
             }
             else
             {
                 if (GameManager.Instance.currentLevel <= 180 && GameManager.Instance.currentLevel > 150)
                 {
-                    randomBonusNumber = validBonusesCase2[UnityEngine.Random.Range(0, validBonusesCase2.Length)];
+                    randomBonusNumber = bonusesWithLife[UnityEngine.Random.Range(0, bonusesWithLife.Length)];
                 }
                 else
                 {
