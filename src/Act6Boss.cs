@@ -137,7 +137,7 @@ public class Act6Boss : MonoBehaviour {
 	public void SetBossLifeElements()
 	{
 		// Remaining fraction, for example life 5 with 2 hits gives a fill of 0.6.
-		bossLifeBar.fillAmount = Mathf.Clamp (life - currentHitCount, 0, life) * 1f / (float)life;
+		bossLifeBar.fillAmount = Mathf.Clamp (life - currentHitCount, 0, life) * 1f / life;
 	}
 	public void DeathEffectProcess()
 	{

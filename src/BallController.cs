@@ -129,7 +129,7 @@ public class BallController : MonoBehaviour
         if (!GameManager.Instance.isEndlessLevel && GameManager.Instance.isCountingTime && forceByTime < 3)
         {
             currentTurnTime += Time.deltaTime;
-            forceByTime = (currentTurnTime) / (15);
+            forceByTime = currentTurnTime / 15;
         }
 
         if (isFreezingBegin)
@@ -227,7 +227,7 @@ public class BallController : MonoBehaviour
         {
             //gain extra life if the current life is not full already and with a probability of rate/100
             randomLifeBonusNum = Random.Range(0, 100);
-            finalRandomLifeBonusRate = defaultPercantage + (int)(GameManager.Instance.currentLevel / 10) + deathCountPercentageMultiplier * (int)(GameManager.Instance.currentLevelDeathCount / 2);
+            finalRandomLifeBonusRate = defaultPercantage + GameManager.Instance.currentLevel / 10 + deathCountPercentageMultiplier * (GameManager.Instance.currentLevelDeathCount / 2);
             finalRandomLifeBonusRate = Mathf.Clamp(finalRandomLifeBonusRate, 0, 12);
             // Random.Range(0, 100) returns 0..99, so the chance in percent equals the capped sum.
             // For example, a mega spin on level 25 with 5 deaths gives 5 + 2 + 1 * 2 = 9, which is

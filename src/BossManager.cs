@@ -152,7 +152,7 @@ public class BossManager : MonoBehaviour
         while (true)
         {
             // The wait comes first, so no heal happens at spawn.
-            yield return new WaitForSeconds((float)drainLifeTreshold);
+            yield return new WaitForSeconds(drainLifeTreshold);
             if (GameManager.Instance.isCountingTime)
             {
                 if(opponentManager.currentHitCount > 0)

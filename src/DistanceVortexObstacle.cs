@@ -14,7 +14,7 @@ public class DistanceVortexObstacle : MonoBehaviour {
     public float maxVortex = 720f; 
 
     [Range(0f, 0.5f)]
-    public float vortexSize = (0.25f);
+    public float vortexSize = 0.25f;
 
     private float screenWidth, screenHeight, ballDistance, maxBallDistance;
 
