@@ -215,13 +215,13 @@ public class OpponentManager : MonoBehaviour {
 		minionLifeBar.SetActive (true);
 		// Remaining fraction clamped to 0..1, for example life 5 with 2 hits gives a scale of 0.6.
 		// life must not be 0.
-		minionLifeBarFront.transform.localScale = new Vector3 (Mathf.Clamp (life - currentHitCount, 0, life) * 1f / (float)life, 1f, 1f);
+		minionLifeBarFront.transform.localScale = new Vector3 (Mathf.Clamp (life - currentHitCount, 0, life) * 1f / life, 1f, 1f);
 		yield return new WaitForSeconds (1f);
 		minionLifeBar.SetActive (false);
 	}
 	public void SetBossLifeElements()
 	{
-		bossLifeBar.fillAmount = Mathf.Clamp (life - currentHitCount, 0, life) * 1f / (float)life;
+		bossLifeBar.fillAmount = Mathf.Clamp (life - currentHitCount, 0, life) * 1f / life;
 	}
 	/// <summary>
 	/// Picks a direction from moveStrictions and plans a straight leg to the next obstacle.
