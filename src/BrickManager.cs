@@ -290,8 +290,7 @@ public class BrickManager : MonoBehaviour
 		if (obstacleType != ObstacleType.BONUS)
 			if (GameManager.Instance.ballController.isMegaSpin) {
 				if (!GameManager.Instance.isBonusLevel) {
-					int tempRandom = Random.Range (0, 100);
-					if (tempRandom < (10 + (int)((float)GameManager.Instance.currentLevel / 10.0f) + (int)((float)GameManager.Instance.currentLevelDeathCount / 2.0f))) {
+					if (Random.Range (0, 100) < (10 + (int)(GameManager.Instance.currentLevel / 10.0f) + (int)(GameManager.Instance.currentLevelDeathCount / 2.0f))) {
 						if (GameConstants.Instance.CurrentLife < GameConstants.Instance.MaxLife) {
 							GameManager.Instance.bonusManager.chosenBonus = GameManager.Instance.bonusManager.bonuses [4];
 							GameManager.Instance.bonusManager.InstantiateBonus (transform.position);
@@ -489,13 +488,13 @@ public class BrickManager : MonoBehaviour
 	{
 		switch (collisionPoint) {
 		case CollisionPoint.FROMBOTTOM:
-			return Physics2D.BoxCast ((Vector2)orginGameObject.transform.position, new Vector2 (brickWidth, brickWidth) / 2, 0.0f, orginGameObject.transform.up, brickWidth);
+			return Physics2D.BoxCast (orginGameObject.transform.position, new Vector2 (brickWidth, brickWidth) / 2, 0.0f, orginGameObject.transform.up, brickWidth);
 		case CollisionPoint.FROMLEFT:
-			return Physics2D.BoxCast ((Vector2)orginGameObject.transform.position, new Vector2 (brickWidth, brickWidth) / 2, 0.0f, orginGameObject.transform.right, brickWidth);
+			return Physics2D.BoxCast (orginGameObject.transform.position, new Vector2 (brickWidth, brickWidth) / 2, 0.0f, orginGameObject.transform.right, brickWidth);
 		case CollisionPoint.FROMRIGHT:
-			return Physics2D.BoxCast ((Vector2)orginGameObject.transform.position, new Vector2 (brickWidth, brickWidth) / 2, 0.0f, -orginGameObject.transform.right, brickWidth);
+			return Physics2D.BoxCast (orginGameObject.transform.position, new Vector2 (brickWidth, brickWidth) / 2, 0.0f, -orginGameObject.transform.right, brickWidth);
 		case CollisionPoint.FROMTOP:
-			return Physics2D.BoxCast ((Vector2)orginGameObject.transform.position, new Vector2 (brickWidth, brickWidth) / 2, 0.0f, -orginGameObject.transform.up, brickWidth);
+			return Physics2D.BoxCast (orginGameObject.transform.position, new Vector2 (brickWidth, brickWidth) / 2, 0.0f, -orginGameObject.transform.up, brickWidth);
 		default:
 			return hit;
 		}

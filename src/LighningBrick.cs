@@ -51,7 +51,7 @@ public class LighningBrick : MonoBehaviour
                 {
                     //Brick locator effect
                     createdEffect = Instantiate(spawningEffect, randomBrick.transform.position - new Vector3(0, 0, .3f), Quaternion.identity);
-                    distancewithNewBrick = Vector2.Distance((Vector2)randomBrick.transform.position, (Vector2)this.transform.position);
+                    distancewithNewBrick = Vector2.Distance(randomBrick.transform.position, this.transform.position);
                     effectsParticle = createdEffect.GetComponent<ParticleSystem>();
                     lightningModule = effectsParticle.main;
                     // Scales the effect with distance; a target 10 units away gives a multiplier
@@ -66,7 +66,7 @@ public class LighningBrick : MonoBehaviour
                 {
                     //Brick locator effect
                     createdEffect = Instantiate(spawningEffect, randomBrick.transform.position - new Vector3(0, 0, .3f), Quaternion.identity);
-                    distancewithNewBrick = Vector2.Distance((Vector2)randomBrick.transform.position, (Vector2)this.transform.position);
+                    distancewithNewBrick = Vector2.Distance(randomBrick.transform.position, this.transform.position);
                     effectsParticle = createdEffect.GetComponent<ParticleSystem>();
                     lightningModule = effectsParticle.main;
                     lightningModule.startSizeMultiplier = distancewithNewBrick / 5;

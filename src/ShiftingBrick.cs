@@ -124,8 +124,8 @@ public class ShiftingBrick : MonoBehaviour
 
             SoundManager.Instance.PlaySound(InGameSoundTypes.BRICK);
 
-            // Spin modes also damage neighbours: mega spin reaches 2 brick widths out with 2
-            // damage per brick... wait, area 2 and damage 3; destructive spin area 1 and damage 2;
+            // Spin modes also damage neighbours: mega spin reaches 2 brick widths out with 3
+            // damage per brick; destructive spin area 1 and damage 2;
             // normal spin area 1 and damage 1.
             if (GameManager.Instance.ballController.isMegaSpin)
             {
@@ -158,8 +158,7 @@ public class ShiftingBrick : MonoBehaviour
     {
         if (GameManager.Instance.ballController.isMegaSpin && !GameManager.Instance.isBonusLevel)
         {
-            int val = Random.Range(0, 100);
-            if (val < 10 + (int)(GameManager.Instance.currentLevel / 10f) + (int)(GameManager.Instance.currentLevelDeathCount / 2f)
+            if (Random.Range(0, 100) < 10 + (int)(GameManager.Instance.currentLevel / 10f) + (int)(GameManager.Instance.currentLevelDeathCount / 2f)
                 && GameConstants.Instance.CurrentLife < GameConstants.Instance.MaxLife)
             {
                 GameManager.Instance.bonusManager.chosenBonus = GameManager.Instance.bonusManager.bonuses[4];
