@@ -62,7 +62,7 @@ public class BrickManager : MonoBehaviour
 
 	private float dest;
 
-	private RaycastHit2D collidedGO;
+	private RaycastHit2D hitBelow;
 
 	void Awake ()
 	{
@@ -660,11 +660,11 @@ public class BrickManager : MonoBehaviour
 			
 			yield return new WaitForSeconds (slidingRate);
 			if (GameManager.Instance.isCountingTime) {
-				collidedGO =  Physics2D.BoxCast (transform.position, new Vector2 (brickWidth, brickWidth) / 2, 0.0f, Vector3.down, brickWidth);
+				hitBelow =  Physics2D.BoxCast (transform.position, new Vector2 (brickWidth, brickWidth) / 2, 0.0f, Vector3.down, brickWidth);
 
 				// The brick only steps down when the cast finds nothing or only the "Top" object,
 				// so it does not move into another brick.
-				if (collidedGO == false || collidedGO.transform.name.Equals ("Top")) {
+				if (hitBelow == false || hitBelow.transform.name.Equals ("Top")) {
 
 					transform.DOLocalMoveY (dest, 0.5f);
 

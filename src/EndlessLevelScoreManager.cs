@@ -71,13 +71,13 @@ public class EndlessLevelScoreManager : MonoBehaviour
             {
                 getSingleScoresWWW.text.Replace("\n\n", "\n");
                 // Each line is tab separated; the score is the fourth field.
-                string[] otherzA = getSingleScoresWWW.text.Split("\n"[0]);
+                string[] lines = getSingleScoresWWW.text.Split("\n"[0]);
 
-                foreach (string strn in otherzA)
+                foreach (string line in lines)
                 {
-                    Debug.Log(strn);
+                    Debug.Log(line);
 
-                    string[] splitString = strn.Split("\t"[0]);
+                    string[] splitString = line.Split("\t"[0]);
 
                     // Lines without a fourth field or with a non-numeric score are skipped; later
                     // valid lines overwrite earlier ones.

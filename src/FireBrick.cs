@@ -17,7 +17,7 @@ public class FireBrick : MonoBehaviour
 
     float brickWidth;
     float dest;
-    RaycastHit2D collidedGO;
+    RaycastHit2D hitBelow;
 
     // Start is called before the first frame update
     void Start()
@@ -59,9 +59,9 @@ public class FireBrick : MonoBehaviour
             if (GameManager.Instance.isCountingTime == true)
             {
                 //Checking if there is any collided game object, otherwise slide down;
-                collidedGO = Physics2D.BoxCast(transform.position, new Vector2(brickWidth,brickWidth) / 2, 0, Vector3.down, brickWidth);
+                hitBelow = Physics2D.BoxCast(transform.position, new Vector2(brickWidth,brickWidth) / 2, 0, Vector3.down, brickWidth);
                 // Slides only when the space below is empty or the hit object is named "Top".
-                if (collidedGO == false || collidedGO.transform.name.Equals("Top"))
+                if (hitBelow == false || hitBelow.transform.name.Equals("Top"))
                 {
                     transform.DOLocalMoveY(dest, .5f);
                     // The next target is one width below the one the tween moves to.

@@ -14,7 +14,7 @@ public class MovingBrick : MonoBehaviour
     private Vector3 currentPosition;
     private RaycastHit2D limitRaycast;
     private float screenHeight, screenWidth;
-    private float calculatedSpeed;
+    private float legDuration;
     private bool isMovingBegin;
     private bool isFirstTime = true;
 
@@ -45,9 +45,9 @@ public class MovingBrick : MonoBehaviour
             {
                 ChangeDirection();
             }
-            // movingtimer runs from 0 to 1 over calculatedSpeed seconds. After the first leg,
+            // movingtimer runs from 0 to 1 over legDuration seconds. After the first leg,
             // every leg lasts animTime.
-            movingtimer += Time.deltaTime / calculatedSpeed;
+            movingtimer += Time.deltaTime / legDuration;
 
             gameObject.transform.position = Vector3.Lerp(currentPosition, currentDestination, movingtimer);
         }
@@ -55,7 +55,7 @@ public class MovingBrick : MonoBehaviour
 
     void ChangeDirection()
     {
-        calculatedSpeed = animTime;
+        legDuration = animTime;
         movingtimer = 0f;
         currentPosition = gameObject.transform.position;
         if (isGoinfLeft)
@@ -120,12 +120,12 @@ public class MovingBrick : MonoBehaviour
             // not the current leg.
             if (isFirstTime)
             {
-                CalculateFirstTimeSpeed();
+                CalculateFirstLegDuration();
             }
         }
     }
 
-    private void CalculateFirstTimeSpeed()
+    private void CalculateFirstLegDuration()
     {
         isFirstTime = false;
         if (isGoinfLeft)
@@ -138,7 +138,7 @@ public class MovingBrick : MonoBehaviour
                 // The first leg is scaled by the distance to the wall divided by the screen width,
                 // so a shorter first gap takes proportionally less time. A gap of 3 with animTime
                 // 1 and screen width 10 gives 0.3.
-                calculatedSpeed = ((bricks[0].transform.position.x - limitRaycast.point.x - brickWidth / 2) * animTime) / screenWidth;
+                legDuration = ((bricks[0].transform.position.x - limitRaycast.point.x - brickWidth / 2) * animTime) / screenWidth;
             }
         }
         else
@@ -147,11 +147,11 @@ public class MovingBrick : MonoBehaviour
 
             if (limitRaycast.collider != null)
             {
-                calculatedSpeed = ((limitRaycast.point.x - bricks[totalBrickCount - 1].transform.position.x - brickWidth / 2) * animTime)  / screenWidth;
+                legDuration = ((limitRaycast.point.x - bricks[totalBrickCount - 1].transform.position.x - brickWidth / 2) * animTime)  / screenWidth;
             }
         }
         // Movement starts only after the first-leg duration exists; otherwise FixedUpdate would
-        // divide by a zero calculatedSpeed.
+        // divide by a zero legDuration.
         isMovingBegin = true;
     }
 }

@@ -31,7 +31,7 @@ using UnityEngine;
 		#region PRIVATEVARIABLES
 
 		private int bricksCount;
-		private int gemCreationTime;
+		private int gemCreationBrickCount;
 		private bool isGemGenerated;
 		/// <summary>
 		/// This is read from PlayerPrefs per level; 0 means no gem has been collected here, which
@@ -157,8 +157,8 @@ using UnityEngine;
 				GameManager.Instance.bonusLevelManager.ThrowBrick ();
 			}
 			// The gem is tried at most once per level, as soon as the remaining bricks drop below
-			// gemCreationTime.
-			if (!GameManager.Instance.isEndlessLevel && isGemCollectedAtCurrentLevel == 0 && bricks.Count < gemCreationTime && !isGemGenerated)
+			// gemCreationBrickCount.
+			if (!GameManager.Instance.isEndlessLevel && isGemCollectedAtCurrentLevel == 0 && bricks.Count < gemCreationBrickCount && !isGemGenerated)
 			{
 				StartCoroutine (GameManager.Instance.AttemptToCreateGem ());
 				isGemGenerated = true;
@@ -311,7 +311,7 @@ using UnityEngine;
 				interactiveBricks.Add (interactiveBrick);
 			}
 			//Random objenin oluşturulması için tutulan değişken bricks.Count 0.5 olarak belirlenmiş.
-			gemCreationTime = (int)(bricks.Count * 0.5f) + 1;
+			gemCreationBrickCount = (int)(bricks.Count * 0.5f) + 1;
 
 		}
 

@@ -82,10 +82,10 @@ public class ShiftBrickParent : MonoBehaviour
         Destroy(createdGlow);
         // Only the LineRenderer component is removed; the parent object stays.
         Destroy(lR);
-        foreach (GameObject tempBrick in linkedBricks)
+        foreach (GameObject linkedBrick in linkedBricks)
         {
-            Instantiate(brickBreakEffect, tempBrick.transform.position, Quaternion.identity);
-            GameManager.Instance.obstacleManager.DestoryGameObject(tempBrick, false, false);
+            Instantiate(brickBreakEffect, linkedBrick.transform.position, Quaternion.identity);
+            GameManager.Instance.obstacleManager.DestoryGameObject(linkedBrick, false, false);
         }
         yield return new WaitForEndOfFrame();
     }

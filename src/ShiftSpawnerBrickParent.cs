@@ -53,11 +53,11 @@ public class ShiftSpawnerBrickParent : MonoBehaviour
 
     void SpawnNewBrick()
     {
-        GameObject tempGO = Instantiate(undestructableBrick, currentBrick.transform.position, Quaternion.identity, this.transform);
-        undestructableBricks.Add(tempGO);
+        GameObject createdBlock = Instantiate(undestructableBrick, currentBrick.transform.position, Quaternion.identity, this.transform);
+        undestructableBricks.Add(createdBlock);
         // Tracked in two lists: this object's list for its own cleanup, and the manager's list for
         // the level.
-        GameManager.Instance.obstacleManager.undestructibleBricks.Add(tempGO);
+        GameManager.Instance.obstacleManager.undestructibleBricks.Add(createdBlock);
         switch (currentPos)
         {
             case ShiftPos.BOTTOM:
@@ -89,13 +89,13 @@ public class ShiftSpawnerBrickParent : MonoBehaviour
     {
         Instantiate(brickBreakEffect, currentBrick.transform.position, Quaternion.identity);
         GameManager.Instance.obstacleManager.DestoryGameObject(currentBrick, false, false);
-        foreach (GameObject tempBrick in undestructableBricks)
+        foreach (GameObject block in undestructableBricks)
         {
             // Unity's null check skips blocks that have already been destroyed elsewhere.
-            if (tempBrick)
+            if (block)
             {
-                Instantiate(brickBreakEffect, tempBrick.transform.position, Quaternion.identity);
-                GameManager.Instance.obstacleManager.DestroyUndestructible(tempBrick);
+                Instantiate(brickBreakEffect, block.transform.position, Quaternion.identity);
+                GameManager.Instance.obstacleManager.DestroyUndestructible(block);
             }
         }
         yield return new WaitForEndOfFrame();
