@@ -44,24 +44,19 @@ namespace ARMDL.Game
 		public void BuyPackageButtonPressed(Button button)
 		{
 			SoundManager.Instance.PlaySound(SoundTypes.BUTTONCLICK);
-			string name = button.gameObject.name;
-			switch (name)
+			switch (button.gameObject.name)
 			{
 			case "Pack1Button":
 				if (GameConstants.Instance.CurrentGem >= MarketItems.Instance.package1Price)
 				{
-					GameConstants instance = GameConstants.Instance;
 					// Gems are deducted before the power-ups are granted; both happen in the same
 					// frame, with no rollback if a later step throws.
-					instance.CurrentGem -= MarketItems.Instance.package1Price;
-					GameConstants instance2 = GameConstants.Instance;
+					GameConstants.Instance.CurrentGem -= MarketItems.Instance.package1Price;
 					// Each fixed pack grants all three power-up kinds from its package entry, not
 					// just the fire-ammo amount shown on its label.
-					instance2.FireAmmoInventory += MarketItems.Instance.package1Index.FireAmmoQuantitiy;
-					GameConstants instance3 = GameConstants.Instance;
-					instance3.FireBallInventory += MarketItems.Instance.package1Index.FireBallQuantitiy;
-					GameConstants instance4 = GameConstants.Instance;
-					instance4.SlowDownInventory += MarketItems.Instance.package1Index.SlowDownQuantity;
+					GameConstants.Instance.FireAmmoInventory += MarketItems.Instance.package1Index.FireAmmoQuantitiy;
+					GameConstants.Instance.FireBallInventory += MarketItems.Instance.package1Index.FireBallQuantitiy;
+					GameConstants.Instance.SlowDownInventory += MarketItems.Instance.package1Index.SlowDownQuantity;
 					if (this.inGameUIManager != null)
 					{
 						this.inGameUIManager.ActivateInGamePanel(InGamePanels.START);
@@ -86,14 +81,10 @@ namespace ARMDL.Game
 			case "Pack2Button":
 				if (GameConstants.Instance.CurrentGem >= MarketItems.Instance.package2Price)
 				{
-					GameConstants instance5 = GameConstants.Instance;
-					instance5.CurrentGem -= MarketItems.Instance.package2Price;
-					GameConstants instance6 = GameConstants.Instance;
-					instance6.FireAmmoInventory += MarketItems.Instance.package2Index.FireAmmoQuantitiy;
-					GameConstants instance7 = GameConstants.Instance;
-					instance7.FireBallInventory += MarketItems.Instance.package2Index.FireBallQuantitiy;
-					GameConstants instance8 = GameConstants.Instance;
-					instance8.SlowDownInventory += MarketItems.Instance.package2Index.SlowDownQuantity;
+					GameConstants.Instance.CurrentGem -= MarketItems.Instance.package2Price;
+					GameConstants.Instance.FireAmmoInventory += MarketItems.Instance.package2Index.FireAmmoQuantitiy;
+					GameConstants.Instance.FireBallInventory += MarketItems.Instance.package2Index.FireBallQuantitiy;
+					GameConstants.Instance.SlowDownInventory += MarketItems.Instance.package2Index.SlowDownQuantity;
 					if (this.inGameUIManager != null)
 					{
 						this.inGameUIManager.ActivateInGamePanel(InGamePanels.START);
@@ -116,14 +107,10 @@ namespace ARMDL.Game
 			case "Pack3Button":
 				if (GameConstants.Instance.CurrentGem >= MarketItems.Instance.package3Price)
 				{
-					GameConstants instance9 = GameConstants.Instance;
-					instance9.CurrentGem -= MarketItems.Instance.package3Price;
-					GameConstants instance10 = GameConstants.Instance;
-					instance10.FireAmmoInventory += MarketItems.Instance.package3Index.FireAmmoQuantitiy;
-					GameConstants instance11 = GameConstants.Instance;
-					instance11.FireBallInventory += MarketItems.Instance.package3Index.FireBallQuantitiy;
-					GameConstants instance12 = GameConstants.Instance;
-					instance12.SlowDownInventory += MarketItems.Instance.package3Index.SlowDownQuantity;
+					GameConstants.Instance.CurrentGem -= MarketItems.Instance.package3Price;
+					GameConstants.Instance.FireAmmoInventory += MarketItems.Instance.package3Index.FireAmmoQuantitiy;
+					GameConstants.Instance.FireBallInventory += MarketItems.Instance.package3Index.FireBallQuantitiy;
+					GameConstants.Instance.SlowDownInventory += MarketItems.Instance.package3Index.SlowDownQuantity;
 					if (this.inGameUIManager != null)
 					{
 						this.inGameUIManager.ActivateInGamePanel(InGamePanels.START);
@@ -148,14 +135,10 @@ namespace ARMDL.Game
 			case "BuyCustom":
 				if (GameConstants.Instance.CurrentGem >= this.calculatedCustomPrice)
 				{
-					GameConstants instance13 = GameConstants.Instance;
-					instance13.CurrentGem -= this.calculatedCustomPrice;
-					GameConstants instance14 = GameConstants.Instance;
-					instance14.FireAmmoInventory += this.currentCustomAmmo;
-					GameConstants instance15 = GameConstants.Instance;
-					instance15.FireBallInventory += this.currentCustomBall;
-					GameConstants instance16 = GameConstants.Instance;
-					instance16.SlowDownInventory += this.currentCustomSlow;
+					GameConstants.Instance.CurrentGem -= this.calculatedCustomPrice;
+					GameConstants.Instance.FireAmmoInventory += this.currentCustomAmmo;
+					GameConstants.Instance.FireBallInventory += this.currentCustomBall;
+					GameConstants.Instance.SlowDownInventory += this.currentCustomSlow;
 					if (this.inGameUIManager != null)
 					{
 						this.inGameUIManager.ActivateInGamePanel(InGamePanels.START);
@@ -188,8 +171,7 @@ namespace ARMDL.Game
 		public void IncCustomButtonPressed(Button button)
 		{
 			SoundManager.Instance.PlaySound(SoundTypes.BUTTONCLICK);
-			string name = button.gameObject.name;
-			switch (name)
+			switch (button.gameObject.name)
 			{
 			case "IncFireAmmo":
 				this.currentCustomAmmo++;
@@ -218,8 +200,7 @@ namespace ARMDL.Game
 		public void DecCustomButtonPressed(Button button)
 		{
 			SoundManager.Instance.PlaySound(SoundTypes.BUTTONCLICK);
-			string name = button.gameObject.name;
-			switch (name)
+			switch (button.gameObject.name)
 			{
 			case "DecFireAmmo":
 				this.currentCustomAmmo--;

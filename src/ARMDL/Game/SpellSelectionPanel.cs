@@ -62,8 +62,7 @@ namespace ARMDL.Game
 		public void SpellSelected(Button button)
 		{
 			SoundManager.Instance.PlaySound(SoundTypes.BUTTONCLICK);
-			string name = button.name;
-			switch (name)
+			switch (button.name)
 			{
 			case "FireAmmo":
 				if (GameConstants.Instance.FireAmmoInventory > 0)
@@ -73,10 +72,9 @@ namespace ARMDL.Game
 					// The bonus duration is taken from the chosen power-up, so it has to be set
 					// together with its type.
 					GameManager.Instance.bonusManager.bonusTime = GameManager.Instance.bonusManager.fireAmmoTime;
-					GameConstants instance3 = GameConstants.Instance;
 					// One unit is spent per round start; the labels are refreshed before the
 					// switch to play.
-					instance3.FireAmmoInventory--;
+					GameConstants.Instance.FireAmmoInventory--;
 					this.SetSpellTextElements();
 					Debug.Log("Spell Package Progress");
 					this.inGameUIManager.ActivateInGamePanel(InGamePanels.PLAYING);
@@ -95,8 +93,7 @@ namespace ARMDL.Game
 					GameManager.Instance.isPreBonusSelected = true;
 					GameManager.Instance.preSelectedBonus = BonusTypes.FIREBALL;
 					GameManager.Instance.bonusManager.bonusTime = GameManager.Instance.bonusManager.fireBallTime;
-					GameConstants instance2 = GameConstants.Instance;
-					instance2.FireBallInventory--;
+					GameConstants.Instance.FireBallInventory--;
 					this.SetSpellTextElements();
 					Debug.Log("Spell Package Progress");
 					this.inGameUIManager.ActivateInGamePanel(InGamePanels.PLAYING);
@@ -113,8 +110,7 @@ namespace ARMDL.Game
 					GameManager.Instance.isPreBonusSelected = true;
 					GameManager.Instance.preSelectedBonus = BonusTypes.SLOWDOWN;
 					GameManager.Instance.bonusManager.bonusTime = GameManager.Instance.bonusManager.slowDownTime;
-					GameConstants instance = GameConstants.Instance;
-					instance.SlowDownInventory--;
+					GameConstants.Instance.SlowDownInventory--;
 					this.SetSpellTextElements();
 					Debug.Log("Spell Package Progress");
 					this.inGameUIManager.ActivateInGamePanel(InGamePanels.PLAYING);

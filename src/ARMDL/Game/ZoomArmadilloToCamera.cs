@@ -37,7 +37,6 @@ namespace ARMDL.Game
 			// Snaps exactly onto the target in case the tween has not fully settled.
 			base.gameObject.transform.position = this.armadilloZoomPos;
 			base.gameObject.transform.localScale = this.startBallScale * 4f;
-			yield break;
 		}
 
 		private BallController ballController;
