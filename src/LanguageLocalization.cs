@@ -11,7 +11,7 @@ public class LanguageLocalization : MonoBehaviour
     public static LanguageLocalization Instance;
     public Dictionary<string, string> langDictionary = new Dictionary<string, string>();
 
-    private TextAsset langFolder;
+    private TextAsset langFile;
     private string[] fileLines;
     private string[] singleLineElements;
 
@@ -50,35 +50,35 @@ public class LanguageLocalization : MonoBehaviour
         {
             case "English":
                 Debug.Log("System Language English");
-                langFolder = Resources.Load("Languages/ENG") as TextAsset;
+                langFile = Resources.Load("Languages/ENG") as TextAsset;
                 break;
             case "German":
                 Debug.Log("System Language German");
-                langFolder = Resources.Load("Languages/DE") as TextAsset;
+                langFile = Resources.Load("Languages/DE") as TextAsset;
                 break;
             case "Spanish":
                 Debug.Log("System Language Spanish");
-                langFolder = Resources.Load("Languages/ES") as TextAsset;
+                langFile = Resources.Load("Languages/ES") as TextAsset;
                 break;
             case "French":
                 Debug.Log("System Language French");
-                langFolder = Resources.Load("Languages/FR") as TextAsset;
+                langFile = Resources.Load("Languages/FR") as TextAsset;
                 break;
             case "Turkish":
                 Debug.Log("System Language Turkish");
-                langFolder = Resources.Load("Languages/TR") as TextAsset;
+                langFile = Resources.Load("Languages/TR") as TextAsset;
                 break;
             case "Chinese":
                 Debug.Log("System Language Chinese");
-                langFolder = Resources.Load("Languages/ENG") as TextAsset;
+                langFile = Resources.Load("Languages/ENG") as TextAsset;
                 break;
             case "Russian":
                 Debug.Log("System Language Russian");
-                langFolder = Resources.Load("Languages/RU") as TextAsset;
+                langFile = Resources.Load("Languages/RU") as TextAsset;
                 break;
             default:
                 Debug.Log("System Language Default");
-                langFolder = Resources.Load("Languages/ENG") as TextAsset;
+                langFile = Resources.Load("Languages/ENG") as TextAsset;
                 break;
 
 
@@ -87,7 +87,7 @@ public class LanguageLocalization : MonoBehaviour
         // Splits on '\n' only, so a '\r' from CRLF files stays at the end of each value. A line
         // counts only with exactly one ';'. A duplicate key makes Dictionary.Add throw and ends
         // the load.
-        fileLines = langFolder.text.Split("\n"[0]);
+        fileLines = langFile.text.Split("\n"[0]);
 
         foreach (string line in fileLines)
         {
