@@ -93,7 +93,7 @@ public class RemTimeToUpdate : MonoBehaviour
         remYear = (int)(remainingtime.Days / 360f);
         remMonth = (int)((remainingtime.Days % 360) / 30f);
         remWeek = (int)(((remainingtime.Days % 360) % 30) / 7f);
-        remDay = (int)(((remainingtime.Days % 360) % 30) % 7);
+        remDay = ((remainingtime.Days % 360) % 30) % 7;
 
         texts[0].text = LanguageLocalization.Instance.ConvertText("Month") + "\n" + remMonth;
         texts[1].text = LanguageLocalization.Instance.ConvertText("Week") + "\n" + remWeek;

@@ -136,7 +136,7 @@ public class UserChecker : MonoBehaviour
         usersContentArea.GetComponent<RectTransform>().offsetMin = new Vector2(0f, 0f);
         transform.DOComplete();
         isPanelOpened = false;
-        transform.transform.position = panelStartPos;
+        transform.position = panelStartPos;
         currentUsers.Clear();
         publicUsers.Clear();
         contentChildren = new List<GameObject>();
@@ -457,16 +457,16 @@ public class UserChecker : MonoBehaviour
             rowDatas = www.text.Split(new char[] { '\t' });
             if (rowDatas.Length > 1)
             {
-                int subMultiplier = 0;
-                int sumMultiplier = 0;
+                int extraBeforeUsers = 0;
+                int extraAfterUsers = 0;
 
                 userCurrentRank = int.Parse(rowDatas[0]);
                 totalPlayerCountInCurrentLevel = int.Parse(rowDatas[1]);
 
-                subMultiplier = Mathf.Clamp(userCurrentRank - 3, 0, 6);
-                sumMultiplier = 11 - subMultiplier;
+                extraBeforeUsers = Mathf.Clamp(userCurrentRank - 3, 0, 6);
+                extraAfterUsers = 11 - extraBeforeUsers;
 
-                StartCoroutine(GetScores(levelName, sumMultiplier, subMultiplier));
+                StartCoroutine(GetScores(levelName, extraAfterUsers, extraBeforeUsers));
             }
         }
         else

@@ -149,7 +149,7 @@ public class UserInfo : MonoBehaviour
     {
         // The texture is replaced by the downloaded image's size and format when the load
         // succeeds.
-        Texture2D textFb2 = new Texture2D(128, 128, TextureFormat.DXT1, false);
+        Texture2D profileTexture = new Texture2D(128, 128, TextureFormat.DXT1, false);
         // With an empty URL the image is left unchanged and guestImage is not applied.
         if (!userInfo.UserPicURL.Equals(string.Empty))
         {
@@ -157,8 +157,8 @@ public class UserInfo : MonoBehaviour
             yield return url;
             if (url.error == null)
             {
-                url.LoadImageIntoTexture(textFb2);
-                thisImage.sprite = Sprite.Create(textFb2, new Rect(0.0f, 0.0f, textFb2.width, textFb2.height), Vector2.zero);
+                url.LoadImageIntoTexture(profileTexture);
+                thisImage.sprite = Sprite.Create(profileTexture, new Rect(0.0f, 0.0f, profileTexture.width, profileTexture.height), Vector2.zero);
             }
             else
             {
