@@ -20,7 +20,7 @@ public class GeoCountry : MonoBehaviour {
         yield return hs_post;
         if (hs_post.error == null)
         {
-            geoResult = JSON.Parse(hs_post.text.ToString());
+            geoResult = JSON.Parse(hs_post.text);
             if (GameConstants.Instance != null) GameConstants.Instance.UserLocation = geoResult["country"].Value;
             
             Debug.Log("Location : " + geoResult["country"].ToString());

@@ -23,7 +23,7 @@ public class InteractiveTutorial : MonoBehaviour {
             }
 
             if (!isSecondPhaseEnd && GameManager.Instance.gameState == GameState.PLAYING && isTutorialSecondPhaseBegin) {
-                GameManager.Instance.playerController.transform.position = Vector2.Lerp (GameManager.Instance.playerController.transform.position, new Vector2 (tutorialHand.transform.position.x, GameManager.Instance.playerController.transform.transform.position.y), 300f * Time.deltaTime);
+                GameManager.Instance.playerController.transform.position = Vector2.Lerp (GameManager.Instance.playerController.transform.position, new Vector2 (tutorialHand.transform.position.x, GameManager.Instance.playerController.transform.position.y), 300f * Time.deltaTime);
             }
 
             if (Input.GetMouseButtonDown (0)) {

@@ -13,7 +13,7 @@ namespace ARMDL.Game
 		{
 			// Filled in after 0.2 seconds instead of at once, so inventory changes made while the
 			// panel is opening are reflected.
-			base.Invoke("SetSpellTextElements", 0.2f);
+			Invoke("SetSpellTextElements", 0.2f);
 		}
 
 		public void SetSpellTextElements()

@@ -15,7 +15,7 @@ namespace ARMDL.Game
 
 		public void StartZoom()
 		{
-			base.StartCoroutine(this.ZoomArmadillo());
+			StartCoroutine(this.ZoomArmadillo());
 		}
 
 		public IEnumerator ZoomArmadillo()
@@ -24,19 +24,19 @@ namespace ARMDL.Game
 			// be in place by then.
 			this.armadilloZoomPos = GameManager.Instance.inGameUIManager.youWinPanel.GetComponent<GameWonExecutions>().gameWonArmadilloPos.transform.position;
 			this.ballController = GameManager.Instance.ballController;
-			this.startingPos = base.gameObject.transform.position;
-			this.startBallScale = base.gameObject.transform.localScale;
-			base.gameObject.transform.DOMove(this.armadilloZoomPos, this.animTime, false);
+			this.startingPos = transform.position;
+			this.startBallScale = transform.localScale;
+			transform.DOMove(this.armadilloZoomPos, this.animTime);
 			// Tween to 6x size over animTime; afterwards the size snaps to 4x.
-			base.gameObject.transform.DOScale(this.startBallScale * 6f, this.animTime);
+			transform.DOScale(this.startBallScale * 6f, this.animTime);
 			// Waits the same duration as the tweens so the swap happens only once they have
 			// finished.
 			yield return new WaitForSeconds(this.animTime);
 			GameManager.Instance.inGameAnims.armGameWonAnim.gameObject.SetActive(true);
 			this.ballController.ballRenderer.enabled = false;
 			// Snaps exactly onto the target in case the tween has not fully settled.
-			base.gameObject.transform.position = this.armadilloZoomPos;
-			base.gameObject.transform.localScale = this.startBallScale * 4f;
+			transform.position = this.armadilloZoomPos;
+			transform.localScale = this.startBallScale * 4f;
 		}
 
 		private BallController ballController;
