@@ -31,7 +31,7 @@ public class OpponentManager : MonoBehaviour {
 	private RaycastHit2D monsterBoundsRay;
 	private Collider2D colliderResult;
 	private bool isFirstMove = true;
-	private Coroutine opponentGetGitCoroutine;
+	private Coroutine opponentGetHitCoroutine;
 	private BoxCollider2D opponentCollider;
 	BossManager bossManager;
 	void Start () {
@@ -52,12 +52,12 @@ public class OpponentManager : MonoBehaviour {
         else
         {
 			minionLifeBar.SetActive (false);
-			if (opponentGetGitCoroutine != null) {
-				StopCoroutine (opponentGetGitCoroutine);
+			if (opponentGetHitCoroutine != null) {
+				StopCoroutine (opponentGetHitCoroutine);
 			}
 			// Shows the minion bar for one second. Any earlier run is stopped first so an old
 			// timer cannot hide a newer bar early.
-			opponentGetGitCoroutine = StartCoroutine (SetMinionElements ());
+			opponentGetHitCoroutine = StartCoroutine (SetMinionElements ());
 			characterAnimator.speed = animSpeed * 7.5f;
         }
 
@@ -195,10 +195,10 @@ public class OpponentManager : MonoBehaviour {
 				SetBossLifeElements ();
 			} else {
 				// Each hit restarts the one-second minion bar display.
-				if (opponentGetGitCoroutine != null) {
-					StopCoroutine (opponentGetGitCoroutine);
+				if (opponentGetHitCoroutine != null) {
+					StopCoroutine (opponentGetHitCoroutine);
 				}
-				opponentGetGitCoroutine = StartCoroutine (SetMinionElements ());
+				opponentGetHitCoroutine = StartCoroutine (SetMinionElements ());
 			}
 		}
 	}
