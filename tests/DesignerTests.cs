@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The level designer and the screen recorder (issue 12), in the start's LevelDesigner scene.
+// The level designer and the screen recorder, in the start's LevelDesigner scene.
 public class DesignerTests
 {
     // The grid's cell (column, row), counted from the top-left one at (-2.1, 3.9); cells are 0.6 x 0.3.

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 11: the leaderboards (UserChecker, UserInfo rows) and Facebook friends, invites and gifts.
+// The leaderboards (UserChecker, UserInfo rows) and Facebook friends, invites and gifts.
 // The server stand-in keeps its scores for the whole run: each test has its own levels and users.
 public class LeaderboardTests
 {

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 5: the level map (SelectLevelScene) and the player's progress on it.
+// The level map (SelectLevelScene) and the player's progress on it.
 public class LevelMapTests
 {
     static readonly string Today = DateTime.Now.ToString("yyyyMMdd");

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Playing a level (issue 7): the start's level scenes, on the layouts the tests place.
+// Playing a level: the start's level scenes, on the layouts the tests place.
 public class LevelPlayTests
 {
     static GameManager Game => GameManager.Instance;

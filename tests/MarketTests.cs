@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6: the gem, spell and life markets, rewarded videos and interstitials.
+// The gem, spell and life markets, rewarded videos and interstitials.
 public class MarketTests
 {
     static GameConstants Player => GameConstants.Instance;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Bonus levels, boss levels and endless mode (issue 10), through the start's Act and endless scenes.
+// Bonus levels, boss levels and endless mode, through the start's Act and endless scenes.
 public class ModesTests
 {
     static GameManager Game => GameManager.Instance;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-// Special bricks, hazards and switches (issue 8): each placed into level 12 of Act1 and played.
+// Special bricks, hazards and switches: each placed into level 12 of Act1 and played.
 public class ObstacleTests
 {
     static GameManager Game => GameManager.Instance;

@@ -5,7 +5,7 @@ using Start;
 using UnityEngine;
 using Xunit;
 
-// Power-ups and pre-selected spells (issue 9): the bonuses that BONUS bricks drop, the stick catching each
+// Power-ups and pre-selected spells: the bonuses that BONUS bricks drop, the stick catching each
 // type, the spells chosen before a throw, and every effect switched off when the ball is lost or the level ends.
 public class PowerUpTests
 {

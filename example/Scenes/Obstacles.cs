@@ -1,4 +1,4 @@
-// The start's special bricks, hazards and switches (issue 8): each with the children, components and references
+// The start's special bricks, hazards and switches: each with the children, components and references
 // its script reads. The special ObstacleType bricks get their script from SpecialBrick (called by BrickPrefab);
 // the others are placeables of their own, and the parallel universe is built around the level's obstacle manager.
 using System;
